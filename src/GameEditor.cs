@@ -16,6 +16,7 @@ public class GameEditor : MonoBehaviour
 {
     public EditorComponents _components;
     public eObjectInputState _eInputState;
+    public AppController _appController;
 
     private bool _bControllsTouch;
 
@@ -43,7 +44,8 @@ public class GameEditor : MonoBehaviour
 
     void initVars()
     {
-
+        _configApp = _appController.GetConfigApp();
+        _configGame = _appController.GetConfigGame();
     }
 
     void initInputType()

@@ -252,6 +252,8 @@ public class ScenesController : MonoBehaviour {
 
 	public void SetSceneGameOver(eGameMode _eMode, bool _bWin, int _iEarnedScore, int _iEarnedStars, int movesCounter, int scoreBeforeHappy){
 		_appController.GetMusicController().PlayResult();
+		// The level is over, so back from the game over must not follow the pause path any more.
+		SetSceneGame (false);
 		_scrSceneGameOver.SetGameOverProperties (_eMode, _bWin, _iEarnedScore, _iEarnedStars, movesCounter, scoreBeforeHappy);
 		// SceneGame is passed as the old scene, whatever scene is current, so the game-scene hide
 		// runs.
