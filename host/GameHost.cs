@@ -82,11 +82,11 @@ public class GameHost
 		Frame();
 	}
 
-	/// <summary>Active, not scaled away, and inside the camera's view.</summary>
+	/// <summary>Active, not scaled away, and in the camera's column of scenes.</summary>
 	private static bool Visible(GameObject o)
 	{
 		Vector3 offset = o.transform.position - Camera.main.transform.position;
-		return o.activeInHierarchy && o.transform.lossyScale.x != 0 && Mathf.Abs(offset.x) < 4f && Mathf.Abs(offset.y) < 6.5f;
+		return o.activeInHierarchy && o.transform.lossyScale.x != 0 && Mathf.Abs(offset.x) < 4f;
 	}
 
 	private static Vector2 Center()
@@ -139,10 +139,10 @@ public class GameHost
 		text.AppendLine("buttons: " + string.Join(" ", active.Where(o => o.GetComponent<tk2dUIItem>() != null).Select(o => o.name)));
 		foreach (GameObject o in active)
 		{
-			TextMeshPro tmp = o.GetComponent<TextMeshPro>();
-			if (tmp != null && !string.IsNullOrEmpty(tmp.text))
+			string shown = o.GetComponent<TextMeshPro>()?.text ?? o.GetComponent<EasyFontTextMesh>()?.Text;
+			if (!string.IsNullOrEmpty(shown))
 			{
-				text.AppendLine(o.name + ": " + tmp.text);
+				text.AppendLine(o.name + ": " + shown);
 			}
 		}
 		if (_scenes.IsGameScene())

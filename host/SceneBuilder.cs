@@ -78,18 +78,20 @@ public class SceneBuilder
 	private void Arrange()
 	{
 		GameObject[] all = _goRoot.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).ToArray();
-		foreach (GameObject go in all)
+		var parts = all.Select(go => (go, window: all.FirstOrDefault(o => o.transform.parent == go.transform.parent
+			&& WINDOWS.TryGetValue(o.name, out string[] names) && names.Any(go.name.EndsWith)))).ToList();
+		foreach (var (go, window) in parts.Where(p => p.window != null))
 		{
-			string window = WINDOWS.FirstOrDefault(w => w.Value.Any(part => go.name.EndsWith(part))).Key;
-			GameObject goWindow = all.FirstOrDefault(o => o.name == window && o.transform.parent == go.transform.parent);
-			if (goWindow != null)
-			{
-				go.transform.parent = goWindow.transform;
-			}
+			go.transform.parent = window.transform;
 		}
 		foreach (GameObject go in all.Where(o => HIDDEN.Contains(o.name)))
 		{
 			go.SetActive(false);
+		}
+		// The reward windows open by scaling up from nothing.
+		foreach (GameObject go in all.Where(o => o.name == "_goWinWindow"))
+		{
+			go.transform.localScale = Vector3.zero;
 		}
 	}
 
@@ -103,7 +105,7 @@ public class SceneBuilder
 		{ "_goStoreThanksWindow", new[] { "_goStoreThanks" } },
 	};
 
-	private static readonly string[] HIDDEN = { "_goQuitWindow", "_goQuitMask", "_goConfirmWindow", "_goWinWindow", "_goStoreWindow" };
+	private static readonly string[] HIDDEN = { "_goQuitWindow", "_goQuitMask", "_goConfirmWindow", "_goStoreWindow" };
 
 	/// <summary>Each scene's own place and the scene that back leads to (in a game, where it differs).</summary>
 	private static void SetScenes(ApplicationScenes scenes)
@@ -269,7 +271,9 @@ public class SceneBuilder
 		animation.AddClip(animation.clip, name);
 		foreach (string clip in PLAYED)
 		{
-			animation.AddClip(Clip(clip), clip);
+			AnimationClip placeholder = Clip(clip);
+			placeholder.scale = clip.EndsWith("ScaleUp") ? Vector3.one : clip.EndsWith("ScaleDown") ? Vector3.zero : (Vector3?)null;
+			animation.AddClip(placeholder, clip);
 		}
 	}
 
@@ -310,6 +314,7 @@ public class SceneBuilder
 	{
 		{ "_goLeftArrow", new[] { typeof(ButtonFuncion), typeof(tk2dUIItem) } },
 		{ "_goRightArrow", new[] { typeof(ButtonFuncion), typeof(tk2dUIItem) } },
+		{ "_goWinWindow", new[] { typeof(tk2dUIItem) } },
 		{ "_goGame", new[] { typeof(Game), typeof(HintController) } },
 		{ "_goWindowGoal", new[] { typeof(WindowGoalController), typeof(tk2dUIItem), typeof(BoxCollider) } },
 		{ "_goWindowRules", new[] { typeof(WindowTutorialController), typeof(tk2dUIItem), typeof(BoxCollider) } },

@@ -241,6 +241,7 @@ public class SceneGameOver : Scene
             showReward = true;
         else
             showReward = false;
+        showRate = PlayerPrefs.GetInt("rated", 0) == 0;
 
         // Only a score above the best is saved, and the stars go with it. A lower score with more
         // stars is not stored.

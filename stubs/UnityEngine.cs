@@ -1098,6 +1098,8 @@ namespace UnityEngine
 	{
 		/// <summary>Seconds; set by the host for its placeholder clips.</summary>
 		public float length { get; set; }
+		/// <summary>The scale the clip leaves its object at, where it animates the scale (the placeholder's only curve).</summary>
+		public Vector3? scale;
 	}
 
 	/// <summary>Holds named placeholder clips; a clip "plays" for its length in scaled time from Play.</summary>
@@ -1136,6 +1138,7 @@ namespace UnityEngine
 		{
 			if (!isActiveAndEnabled) return false;
 			_cur = name; _curClip = c; _start = Time._t;
+			if (c.scale.HasValue) transform.localScale = c.scale.Value;
 			return true;
 		}
 		public void Stop() { _cur = null; }
@@ -1183,6 +1186,8 @@ namespace UnityEngine
 	{
 		/// <summary>Seconds; set by the host for its placeholder clips.</summary>
 		public float length { get; set; }
+		/// <summary>The scale the clip leaves its object at, where it animates the scale (the placeholder's only curve).</summary>
+		public Vector3? scale;
 	}
 
 	/// <summary>Plays the clip for its length divided by pitch in real (unscaled) time; a loop plays until stopped,
