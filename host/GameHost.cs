@@ -119,7 +119,7 @@ public class GameHost
 		Frame(2);
 	}
 
-	private Game Board()
+	public Game Board()
 	{
 		return _scenes._scrSceneGame.GetComponentInChildren<Game>(true);
 	}
@@ -162,7 +162,7 @@ public class GameHost
 			for (int x = 0; x < jewels.GetLength(0); x++)
 			{
 				Jewel jewel = jewels[x, y];
-				text.Append(jewel == null ? " . " : " " + jewel._iType + " bhsde?v?".Substring(Mathf.Clamp(jewel._iBonus, 0, 8), 1));
+				text.Append(jewel == null ? " . " : " " + (jewel._iType < 10 ? jewel._iType.ToString() : "-") + " bhsde?v?".Substring(Mathf.Clamp(jewel._iBonus, 0, 8), 1));
 			}
 			text.AppendLine();
 		}

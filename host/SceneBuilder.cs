@@ -31,7 +31,8 @@ public class SceneBuilder
 		ScenesController scenes = goApp.AddComponent<ScenesController>();
 		goApp.AddComponent<MusicController>();
 		goApp.AddComponent<ButtonController>();
-		goApp.AddComponent<AudioSource>();
+		// The music source loops, as set in the scene.
+		goApp.AddComponent<AudioSource>().loop = true;
 		Child(_goRoot, "LeanTouch").AddComponent<Lean.Touch.LeanTouch>();
 
 		GameObject goRig = Child(_goRoot, "Cameras");
@@ -153,14 +154,18 @@ public class SceneBuilder
 			{
 				if (value as GameObject == null)
 				{
-					field.SetValue(holder, Make(owner, field.Name));
+					// The wheel's _goLuckyWheel is its scene object, as the scene links it.
+					field.SetValue(holder, field.Name == "_goLuckyWheel" ? _goRoot.GetComponentInChildren<SceneLuckyWheel>(true).gameObject : Make(owner, field.Name));
 				}
 			}
 			else if (type == typeof(AnimationClip))
 			{
 				if (value as AnimationClip == null)
 				{
-					field.SetValue(holder, Clip(field.Name));
+					// Played by name on the object's own Animation too.
+					AnimationClip clip = Clip(field.Name);
+					owner.GetComponent<Animation>()?.AddClip(clip, clip.name);
+					field.SetValue(holder, clip);
 				}
 			}
 			else if (type == typeof(AudioClip))
@@ -292,7 +297,7 @@ public class SceneBuilder
 		{
 			return new[] { typeof(TMPro.TextMeshPro) };
 		}
-		if ((name.StartsWith("_goBtn") && !name.EndsWith("Glow")) || name.EndsWith("Btn") || name.EndsWith("._goStoreStars"))
+		if ((name.StartsWith("_goBtn") && !name.EndsWith("Glow") && !name.EndsWith("PS")) || name.EndsWith("Btn") || name.EndsWith("._goStoreStars"))
 		{
 			return new[] { typeof(ButtonFuncion), typeof(tk2dUIItem) };
 		}
@@ -327,6 +332,7 @@ public class SceneBuilder
 		{ "_goPrefTile", new[] { typeof(QuickViewTile) } },
 		{ "_goBtnLevelPrefab", new[] { typeof(ButtonLevel), typeof(ButtonFuncion), typeof(tk2dUIItem) } },
 		{ "_goScore", new[] { typeof(TMPro.TextMeshPro) } },
+		{ "particles", new[] { typeof(ParticleSystem) } },
 		{ "_goLeftArrowPrefab", new[] { typeof(ButtonFuncion), typeof(tk2dUIItem) } },
 		{ "_goRightArrowPrefab", new[] { typeof(ButtonFuncion), typeof(tk2dUIItem) } },
 		{ "_goSetPrefab", new[] { typeof(ButtonFuncion), typeof(tk2dUIItem) } },

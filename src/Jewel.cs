@@ -138,6 +138,8 @@ public class Jewel : MonoBehaviour
 			playAnimation(_acNext, false);
 			_acNext = null;
 		}
+		// A new bomb outlives its own group: Game protects it while that group resolves (global
+		// protection) and while bomb animations run, whose explosions still read the flag.
 		if (_bIsProtected && !_game._bGlobalProtection && !_game.isSpineExpl())
 		{
 			_bIsProtected = false;
@@ -161,9 +163,10 @@ public class Jewel : MonoBehaviour
 			}
 			break;
 		case State.bagOut:
-			// The new cells form a permutation of the old ones. Game's matrix is rearranged by swaps,
-			// each putting one jewel on its new cell for good; a jewel moved off its new cell by
-			// another's swap returns on its next frame.
+			// The new cells form a permutation of the old ones. Game's matrix is rearranged by swaps
+			// (changeReshuffleMatrix copies one way and cannot rotate a cycle of cells), each putting
+			// one jewel on its new cell for good; a jewel moved off its new cell by another's swap
+			// returns on its next frame.
 			if (_iX != _iReshuffleX || _iY != _iReshuffleY)
 			{
 				_game.ChangeSwapMatrix(_iX, _iY, _iReshuffleX, _iReshuffleY);
@@ -336,11 +339,6 @@ public class Jewel : MonoBehaviour
 		_game.RemoveRespawnWaitingJewel();
 		startFall(true);
 		_bRespawned = true;
-		if (_game.isEnableAddDownfall())
-		{
-			_game.setEnableDownfall(false);
-			setDownfallObject(0x4, false);
-		}
 	}
 
 	// ============================================================================

@@ -147,7 +147,8 @@ public class MusicController : MonoBehaviour {
 
 	private void turnOnMusic(){
 		_bEnableMusic = true;
-		if (_appController.GetSceneController ().IsGameScene ()) {
+		// The music button is on the pause, so a game running behind it counts as the game scene.
+		if (_appController.GetSceneController ().IsGameScene () || _appController.GetSceneController ()._bSceneGame) {
 			playMusicGame ();
 		} else {
 			playMusicMenu ();
