@@ -658,6 +658,9 @@ public class SceneGameOver : Scene
 	{
         // _bSet is cleared when the scene hides.
         _bSet = false;
+        // Left before the count ended: the next game over loads its own best and new-best state.
+        bestScoreLoaded = false;
+        _bPlayBest = false;
 		HideAllElements ();
 		base.Hide();
 	}
