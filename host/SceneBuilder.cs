@@ -36,7 +36,7 @@ public class SceneBuilder
 		Child(_goRoot, "LeanTouch").AddComponent<Lean.Touch.LeanTouch>();
 
 		GameObject goRig = Child(_goRoot, "Cameras");
-		CameraController cameras = goRig.AddComponent<CameraController>();
+		goRig.AddComponent<CameraController>();
 		GameObject goCamera = Child(goRig, "Main Camera");
 		goCamera.tag = "MainCamera";
 		goCamera.transform.localPosition = new Vector3(0, 0, -10);
@@ -214,7 +214,7 @@ public class SceneBuilder
 					field.SetValue(holder, Enumerable.Range(0, 8).Select(i => AnimationCurve.EaseInOut(0, 0, 1, 1)).ToList());
 				}
 			}
-			else if (type.IsClass && type.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(type)
+			else if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(UnityEngine.Object).IsAssignableFrom(type)
 				&& !typeof(IEnumerable).IsAssignableFrom(type) && !type.Name.EndsWith("Config"))
 			{
 				if (value == null)
@@ -317,8 +317,6 @@ public class SceneBuilder
 
 	private static readonly Dictionary<string, Type[]> NAMED = new Dictionary<string, Type[]>
 	{
-		{ "_goLeftArrow", new[] { typeof(ButtonFuncion), typeof(tk2dUIItem) } },
-		{ "_goRightArrow", new[] { typeof(ButtonFuncion), typeof(tk2dUIItem) } },
 		{ "_goWinWindow", new[] { typeof(tk2dUIItem) } },
 		{ "_goGame", new[] { typeof(Game), typeof(HintController) } },
 		{ "_goWindowGoal", new[] { typeof(WindowGoalController), typeof(tk2dUIItem), typeof(BoxCollider) } },
