@@ -28,27 +28,17 @@ public class AppShellTests
 		Assert.Equal("_clipMenu", Music(s.Host).clip.name);
 	}
 
-	[Fact]
-	public void InstructionsAndBack()
+	[Theory]
+	[InlineData("_goBtnInstructions", "_eSceneInstruction", "Instructions")]
+	[InlineData("_goBtnAbout", "_eSceneAbout", "About")]
+	public void InstructionsAndAboutAndBack(string button, string scene, string title)
 	{
 		Session s = new Session();
-		string screen = s.Run("wait 3\ntap _goBtnInstructions\nwait 3");
-		Assert.Contains("scene: _eSceneInstruction", screen);
-		Assert.Contains("_goFntTitle: Instructions", screen);
+		string screen = s.Run("wait 3\ntap " + button + "\nwait 3");
+		Assert.Contains("scene: " + scene, screen);
+		Assert.Contains("_goFntTitle: " + title, screen);
 		Assert.Contains("scene: _eSceneMenu\n" + MENU, s.Run("tap _goBtnBack\nwait 3"));
-		s.Run("tap _goBtnInstructions\nwait 3");
-		Assert.Contains("scene: _eSceneMenu\n" + MENU, s.Run("back\nwait 3"));
-	}
-
-	[Fact]
-	public void AboutAndBack()
-	{
-		Session s = new Session();
-		string screen = s.Run("wait 3\ntap _goBtnAbout\nwait 3");
-		Assert.Contains("scene: _eSceneAbout", screen);
-		Assert.Contains("_goFntTitle: About", screen);
-		Assert.Contains("scene: _eSceneMenu\n" + MENU, s.Run("tap _goBtnBack\nwait 3"));
-		s.Run("tap _goBtnAbout\nwait 3");
+		s.Run("tap " + button + "\nwait 3");
 		Assert.Contains("scene: _eSceneMenu\n" + MENU, s.Run("back\nwait 3"));
 	}
 
