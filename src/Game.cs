@@ -1688,8 +1688,8 @@ public class Game : MonoBehaviour
 		{
 			if (arrayList2.Contains(arrayList[k] as Jewel))
 			{
-				arrayList.Remove(arrayList[k] as Jewel);
 				_alJewelToDestroy.Remove(arrayList[k] as Jewel);
+				arrayList.Remove(arrayList[k] as Jewel);
 			}
 		}
 		eliminateDuplicates(arrayList);

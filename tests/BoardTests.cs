@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -308,6 +310,26 @@ public class BoardTests
 		string board = Rows(s);
 		s.Run("tap _goBtnAxe\nclick 0 0\ntap _goBtnMove\ntap _goBtnRandom\nwait 1");
 		Assert.Equal(board, Rows(s));
+	}
+
+	/// <summary>Level 6 (seed 43): the last cascade turns the last jewel of the scan's groups into a bomb.</summary>
+	[Fact]
+	public void ACascadeScanThatMakesABombRunsToTheEnd()
+	{
+		Session s = new Session("{\"levelScore6\": \"1\", \"rules0\": 1}");
+		TextWriter stderr = Console.Error;
+		StringWriter errors = new StringWriter();
+		Console.SetError(errors);
+		try
+		{
+			s.Run("seed 43\nwait 3\ntap _goBtnPlay\nwait 3\ntap 6.BtnLevel\nwait 3\ntap _goBtnPlay\nwait 3\ntap _goWindowGoal\nwait 2");
+			s.Run("swipe 1 1 right\nwait 3\nswipe 2 2 up\nwait 3\nswipe 3 1 up\nwait 3\nswipe 6 5 up\nwait 3\nswipe 2 4 up\nwait 3\nswipe 0 4 right\nwait 3");
+		}
+		finally
+		{
+			Console.SetError(stderr);
+		}
+		Assert.DoesNotContain("Exception", errors.ToString());
 	}
 
 	/// <summary>Groups found on the board after a move's refill are counted: 3 praise it, 6 more, 9 most.</summary>
