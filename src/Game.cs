@@ -512,6 +512,9 @@ public class Game : MonoBehaviour
 		// Restart reuses the existing jewel and block objects instead of instantiating new ones.
 		_iActualGameState = _STATE_INIT;
 		reserVar();
+		_iBonusMove = PlayerPrefs.GetInt("bonusMove", 0);
+		_iBonusAxe = PlayerPrefs.GetInt("bonusAxe", 0);
+		_iBonusRandom = PlayerPrefs.GetInt("bonusRandom", 0);
 		restartActiveGameWorld();
 		_scrReshuffleController._goChest.transform.localScale = new Vector3(0f, 0f, 1f);
 	}

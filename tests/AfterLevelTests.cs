@@ -204,6 +204,17 @@ public class AfterLevelTests
 	}
 
 	[Fact]
+	public void ARestartAfterTheRewardPlaysWithTheSavedBoosters()
+	{
+		Session s = Start("{'rated': 1, 'rules0': 1}");
+		s.StartLevel(1);
+		GameOver(s, 1, true, 200, 3, "wait 6\ntap _goWinWindow\nwait 1\ntap _goBtnRestartOrHome\nwait 3\ntap _goWindowGoal\nwait 2");
+		Assert.Equal(1, PlayerPrefs.GetInt("bonusMove") + PlayerPrefs.GetInt("bonusAxe") + PlayerPrefs.GetInt("bonusRandom"));
+		s.Run("tap _goBtnAxe\nclick 0 0\nwait 3\ntap _goBtnMove\nwait 1\ntap _goBtnRandom\nwait 3");
+		Assert.Equal(0, PlayerPrefs.GetInt("bonusMove") + PlayerPrefs.GetInt("bonusAxe") + PlayerPrefs.GetInt("bonusRandom"));
+	}
+
+	[Fact]
 	public void LeavingBeforeTheCountEndsKeepsTheNextLevelsOwnBest()
 	{
 		Session s = Start("{'rated': 1, 'rules0': 1, 'levelScore1': '900', 'levelScore2': '400'}");
