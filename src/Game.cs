@@ -740,6 +740,8 @@ public class Game : MonoBehaviour
 		{
 			Destroy(spineBomb[l] as GameObject);
 		}
+		spineBomb.Clear();
+		spineExpl = false;
 		_scrFireballController.FreeFireballs();
 		Destroy(_swapEffect[0].gameObject);
 		Destroy(_swapEffect[1].gameObject);
@@ -818,7 +820,7 @@ public class Game : MonoBehaviour
 		{
 			for (int l = _confGame._iStartValue; l < _confLevel._iTOTAL_COLS; l++)
 			{
-				if (_confLevel._iGameJewels[num] <= _confLevel._iTotalColors)
+				if (_confLevel._iGameJewels[num] <= _confLevel._iTotalColors && _confLevel._iGameJewels[num] != -1)
 				{
 					restartJewel(l, k, num, _confLevel._iGameJewels[num], _confLevel._iGameJewelBonus[num]);
 				}
@@ -834,7 +836,7 @@ public class Game : MonoBehaviour
 		{
 			for (int n = _confGame._iStartValue; n < _confLevel._iTOTAL_COLS; n++)
 			{
-				if (_confLevel._iGameJewels[num] > _confLevel._iTotalColors)
+				if (_confLevel._iGameJewels[num] > _confLevel._iTotalColors || _confLevel._iGameJewels[num] == -1)
 				{
 					restartJewel(n, m, num, _confLevel._iGameJewels[num], _confLevel._iGameJewelBonus[num]);
 				}
@@ -1693,6 +1695,7 @@ public class Game : MonoBehaviour
 			{
 				_alJewelToDestroy.Remove(arrayList[k] as Jewel);
 				arrayList.Remove(arrayList[k] as Jewel);
+				k--;
 			}
 		}
 		eliminateDuplicates(arrayList);

@@ -148,9 +148,9 @@ public class LuckyWheelController : MonoBehaviour {
             maxRotation = 0;
             randomTime = 0;
             angleBreak = 0;
-            // Negative for a clockwise spin: 7 to 9 full turns plus the prize sector, minus the
-            // current angle so the final angle lands on the sector whatever the start.
-            maxRotation = -((UnityEngine.Random.Range(7, 10) * 360f) + RandomBonus() + transform.rotation.eulerAngles.z);
+            // Negative for a clockwise spin: 7 to 9 full turns less the prize sector's angle, plus the
+            // current angle, so the final angle is the sector's whatever the start.
+            maxRotation = -((UnityEngine.Random.Range(7, 10) * 360f) - RandomBonus() + transform.rotation.eulerAngles.z);
             // Integer range with exclusive max gives 7 or 8 seconds.
             randomTime = UnityEngine.Random.Range(7, 9);
             isButtonPressed = true;

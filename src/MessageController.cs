@@ -22,7 +22,7 @@ public class MessageController : MonoBehaviour
     public int _iActualPlayingMess = -1;
 
     public GameObject _goNicelyDone, _goExcellent, _goPerfect, _goMagicMoment, _goNoMoreMoves;
-    private Color _cDefaultColor;
+    private Color _cDefaultColor = Color.white;
     private TextMeshPro _txtNicelyDone, _txtExcellent, _txtPerfect, _txtMagicMoment, _txtNoMoreMoves;
 
     private ArrayList _alMessList = new ArrayList();
@@ -101,13 +101,13 @@ public class MessageController : MonoBehaviour
 		_iType = _type;
 		_iActualPlayingMess = _type;
 
-        _bIsActive = true;
-
        
         
         setSprite(_type);
 
         reset();
+
+        _bIsActive = true;
 
         Hashtable endRotation = null;
         endRotation = new Hashtable();
@@ -192,6 +192,8 @@ public class MessageController : MonoBehaviour
         _transform.position = Vector3.zero;
 
         _cDefaultColor.a = Mathf.MoveTowards(0, 1, 1);
+        // The shown text starts opaque again; the fade tween only begins after its delay.
+        OnUpdateAlpha(_cDefaultColor);
 
         _bDelayDeactivate = false;
         _bIsActive = false;

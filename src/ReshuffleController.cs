@@ -11,7 +11,7 @@ public class ReshuffleController : MonoBehaviour
     public GameObject _goBag, _goTarget, _goMessage, _goRune, _goLight, _goChest;
     public bool _bEnable = false;
     private bool _bEnd = false, _bAllisInBag = false, _bAllisOutBag = false;
-    private bool animationRunning = false;
+    private bool animationRunning = false, _bCompleteAdded = false;
     private int runeAnimation = 0;
     private float runeTimer = 0f;
     private Color alphaColor, _cDefaultColor;
@@ -307,8 +307,8 @@ public class ReshuffleController : MonoBehaviour
         StartCoroutine(DelayAudio());
 
         animationRunning = true;
-        // The handler is added on every reshuffle and is never removed, so later shakes run it
-        // again for each earlier subscription.
+        // The handler is added on the first reshuffle only; later shakes raise the same one.
+        if (!_bCompleteAdded)
         _goBag.GetComponentInChildren<Spine.Unity.SkeletonAnimation>().state.Complete += (trackEntry) => {
             animationRunning = false;
 
@@ -320,6 +320,7 @@ public class ReshuffleController : MonoBehaviour
             _goLight.GetComponent<AudioSource>().Play();
             
         };
+        _bCompleteAdded = true;
         _eActualState = State.shake;
     }
 

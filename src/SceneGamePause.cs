@@ -239,8 +239,10 @@ public class SceneGamePause : Scene
 
     IEnumerator HideConfirmMask()
     {
-        yield return new WaitWhile(() => _components._goConfirmWindow.GetComponent<Animation>().isPlaying);
-        _components._goConfirmWindow.SetActive(false);
+        yield return new WaitWhile(() => _components._goConfirmWindow.GetComponent<Animation>().IsPlaying("quitMoveDown"));
+        // A window opened again meanwhile plays quitMoveUp and stays open.
+        if (!_components._goConfirmWindow.GetComponent<Animation>().IsPlaying("quitMoveUp"))
+            _components._goConfirmWindow.SetActive(false);
     }
 
     /// <summary>

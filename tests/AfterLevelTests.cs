@@ -152,12 +152,12 @@ public class AfterLevelTests
 		screen = s.Run("tap _goWinWindow\nwait 3");
 		Assert.Contains("scene: _eSceneLuckyWheel", screen);
 		Assert.Contains("_goFirstSpinText", screen);
-		int moves = PlayerPrefs.GetInt("bonusMove");
+		int axes = PlayerPrefs.GetInt("bonusAxe");
 		screen = s.Run("tap _goBtnSpin\nwait 9");
-		// The first spin's forced band, 292.5..337.5 back from the start, stops it at 22.5..67.5.
-		Assert.InRange(Wheel(s).transform.eulerAngles.z, 22.5f, 67.5f);
+		// The first spin's forced sector, 292.5..337.5, is three axes.
+		Assert.InRange(Wheel(s).transform.eulerAngles.z, 292.5f, 337.5f);
 		Assert.Contains("_goCount: 3x", screen);
-		Assert.Equal(moves + 3, PlayerPrefs.GetInt("bonusMove"));
+		Assert.Equal(axes + 3, PlayerPrefs.GetInt("bonusAxe"));
 		Assert.Equal(2, PlayerPrefs.GetInt("firstLuckyWheel"));
 		Assert.InRange(PlayerPrefs.GetInt("DailyTimer") - (DateTime.Now - new DateTime(1970, 1, 1)).TotalSeconds, 86000, 86400);
 		Assert.Contains("Notification", s.Output.ToString());

@@ -332,21 +332,46 @@ public class BoardTests
 		Assert.DoesNotContain("Exception", errors.ToString());
 	}
 
-	/// <summary>Groups found on the board after a move's refill are counted: 3 praise it, 6 more, 9 most.</summary>
-	[Theory]
-	[InlineData("2344342/3423423/4234234/2342342/3423423/1112234/0002111", "_goNicelyDone: Nicely done!")]
-	[InlineData("2344342/3423423/4234234/2342342/0003111/1112000/0002111", "_goExcellent: Excellent!")]
-	[InlineData("2344342/3423423/0004234/1112000/0003111/1112000/0002111", "_goPerfect: Perfect!")]
-	public void PraiseFollowsTheGroupsOfACascade(string board, string praise)
+	/// <summary>A level left from the pause while a bomb still goes off leaves the next level playable.</summary>
+	[Fact]
+	public void ALevelLeftDuringABombLeavesTheNextOnePlayable()
 	{
+		Session s = Level1(7, "1234012/0123401/4012340/30b01234/2340123/1234012/0123401");
+		s.Run("swipe 3 2 up\nwait 0.1\ntap _goBtnPause\nwait 0.6\ntap _goBtnBack\nwait 0.4");
+		Assert.True(s.Host.Board().isSpineExpl());
+		s.Run("tap _goBtnConfirmYes\nwait 3\ntap 1.BtnLevel\nwait 3\ntap _goBtnPlay\nwait 3\ntap _goWindowGoal\nwait 2");
+		Assert.Equal("11", Line(s.Run(s.FindMove() + "\nwait 3"), "_goFntMovesOrTime"));
+	}
+
+	/// <summary>Groups found on the board after a move's refill are counted: 3 praise it, 6 more, 9 most. Each
+	/// praise earned shows in turn from the first, opaque as it comes in, the second time too.</summary>
+	[Theory]
+	[InlineData("2344342/3423423/4234234/2342342/3423423/1112234/0002111", 1)]
+	[InlineData("2344342/3423423/4234234/2342342/0003111/1112000/0002111", 2)]
+	[InlineData("2344342/3423423/0004234/1112000/0003111/1112000/0002111", 3)]
+	public void PraiseFollowsTheGroupsOfACascade(string board, int praises)
+	{
+		string[] all = { "_goNicelyDone: Nicely done!", "_goExcellent: Excellent!", "_goPerfect: Perfect!" };
 		Session s = Level1(7, board);
-		s.Run("swipe 3 2 up");
-		string[] shown = { };
-		for (int f = 0; f < 50 && shown.Length == 0; f++)
+		MessageController messages = s.Host.Board()._gameObjects._goMessageContainer.GetComponent<MessageController>();
+		for (int play = 0; play < 2; play++)
 		{
-			shown = s.Run("wait 0.1").Split('\n').Where(l => l.StartsWith("_goNicelyDone") || l.StartsWith("_goExcellent") || l.StartsWith("_goPerfect")).ToArray();
+			Paint(s, board);
+			s.Run("swipe 3 2 up");
+			var shown = new System.Collections.Generic.List<string>();
+			for (int f = 0; f < 100 && (shown.Count == 0 || s.Host.Screen().Contains(shown.Last())); f++)
+			{
+				string praise = s.Run("wait 0.1").Split('\n').FirstOrDefault(l => l.StartsWith("_goNicelyDone") || l.StartsWith("_goExcellent") || l.StartsWith("_goPerfect"));
+				if (praise != null && praise != shown.LastOrDefault())
+				{
+					shown.Add(praise);
+					GameObject text = new[] { messages._goNicelyDone, messages._goExcellent, messages._goPerfect }.Single(t => t.activeInHierarchy);
+					Assert.Equal(1f, text.GetComponent<TMPro.TextMeshPro>().color.a);
+				}
+			}
+			Assert.Equal(all.Take(shown.Count), shown);
+			Assert.InRange(shown.Count, praises, 3);
 		}
-		Assert.Equal(new[] { praise }, shown);
 	}
 
 	[Fact]

@@ -153,6 +153,25 @@ public class GameSceneTests
 		Assert.True(Pref(s, "levelScore5") > 500);
 	}
 
+	/// <summary>Level 9 has fixed jewels: a restart draws the others around them as a new board does, next to
+	/// no jewel of their colour.</summary>
+	[Fact]
+	public void ARestartedBoardDrawsItsRandomJewelsAroundTheFixedOnes()
+	{
+		Session s = new Session("{\"levelScore9\": \"1\"}");
+		s.Run("seed 1");
+		s.StartLevel(9);
+		s.Run("tap _goBtnPause\nwait 2\ntap _goBtnRestart\nwait 1\ntap _goBtnConfirmYes\nwait 3");
+		int[,] c = s.Colours();
+		for (int x = 0; x < 8; x++)
+		{
+			for (int y = 0; y < 8; y++)
+			{
+				Assert.False(x < 7 && c[x, y] == c[x + 1, y] || y < 7 && c[x, y] == c[x, y + 1], "cell " + x + "," + y);
+			}
+		}
+	}
+
 	[Fact]
 	public void PauseResumesRestartsAndQuitsWithTheConfirmWindow()
 	{
