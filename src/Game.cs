@@ -15,49 +15,49 @@ public class Game : MonoBehaviour
 	/// against the _STATE_* constants below.
 	/// </summary>
 	private enum GameState {
-		_eInit = 0x0,
-		_ePlay = 0x1,
-		_ePause = 0x2,
-		_eHappyMoment = 0x3,
-		_eLevelWin = 0x4,
-		_eLevelLose = 0x5
+		_eInit = 0,
+		_ePlay = 1,
+		_ePause = 2,
+		_eHappyMoment = 3,
+		_eLevelWin = 4,
+		_eLevelLose = 5
 	}
 
 	private enum GameplayState {
-		_eWait = 0x0,
-		_eSwap = 0x1,
-		_eSwapback = 0x2,
-		_eDestroy = 0x3,
-		_eGroup = 0x4,
-		_eGroupCombo = 0x5
+		_eWait = 0,
+		_eSwap = 1,
+		_eSwapback = 2,
+		_eDestroy = 3,
+		_eGroup = 4,
+		_eGroupCombo = 5
 	}
 
 	private enum InputState {
-		free = 0x0,
-		selected = 0x1,
-		swapped = 0x2
+		free = 0,
+		selected = 1,
+		swapped = 2
 	}
 
 	private enum Direction {
-		left = 0x0,
-		right = 0x1,
-		up = 0x2,
-		down = 0x3
+		left = 0,
+		right = 1,
+		up = 2,
+		down = 3
 	}
 
 	/// <summary>
 	/// These integer states are what Update switches on. _STATE_INIT and _STATE_WIN do nothing per
 	/// frame.
 	/// </summary>
-	public const int _STATE_INIT = 0x0;
+	public const int _STATE_INIT = 0;
 
-	public const int _STATE_PLAY = 0x1;
+	public const int _STATE_PLAY = 1;
 
-	public const int _STATE_PAUSE = 0x2;
+	public const int _STATE_PAUSE = 2;
 
-	public const int _STATE_HAPPY = 0x3;
+	public const int _STATE_HAPPY = 3;
 
-	public const int _STATE_WIN = 0x4;
+	public const int _STATE_WIN = 4;
 
 	public AudioClip _acSwap;
 
@@ -72,7 +72,7 @@ public class Game : MonoBehaviour
 	/// </summary>
 	private bool _bPauseGame = true;
 
-	private int _iActualLevel = 0x5;
+	private int _iActualLevel = 5;
 
 	public int _iActualGameState = -1;
 
@@ -102,7 +102,7 @@ public class Game : MonoBehaviour
 	/// Score multiplier handed to each successive group in a cascade. A player swap resets it to 1,
 	/// and every group found afterwards bumps it by one.
 	/// </summary>
-	public int _iGlobalMultiplicator = 0x1;
+	public int _iGlobalMultiplicator = 1;
 
 	/// <summary>
 	/// Countdown in seconds until the hint shows. The value -100 marks a hint that has already been
@@ -115,7 +115,7 @@ public class Game : MonoBehaviour
 	/// <summary>
 	/// Minimum pointer travel in pixels before a drag counts as a swipe.
 	/// </summary>
-	public int _iDistance = 0x11;
+	public int _iDistance = 17;
 
 	private bool _bBonusMove = false;
 
@@ -215,27 +215,27 @@ public class Game : MonoBehaviour
 
 	private int[,] _iWorld;
 
-	private int _iTotalEnabledGamePosition = 0x0;
+	private int _iTotalEnabledGamePosition = 0;
 
 	/// <summary>
 	/// The counters below are raised and lowered by the jewels and explosions themselves. The board
 	/// waits until they return to zero, so every Add must be matched by a Remove.
 	/// </summary>
-	public int _iTotalMovingJewels = 0x0;
+	public int _iTotalMovingJewels = 0;
 
-	public int _iTotalRunningExplosion = 0x0;
+	public int _iTotalRunningExplosion = 0;
 
-	public int _iTotalJewelWaitingToRespawn = 0x0;
+	public int _iTotalJewelWaitingToRespawn = 0;
 
-	public int _iTotalActiveJewels = 0x0;
+	public int _iTotalActiveJewels = 0;
 
-	public int _iTotalJewelSideCheck = 0x0;
+	public int _iTotalJewelSideCheck = 0;
 
-	public int _iTotalActiveBlocks = 0x0;
+	public int _iTotalActiveBlocks = 0;
 
-	private int _iTotalGetDownfall = 0x0;
+	private int _iTotalGetDownfall = 0;
 
-	private int _iTotalGetEscaper = 0x0;
+	private int _iTotalGetEscaper = 0;
 
 	private int _iBonusMove;
 
@@ -564,21 +564,21 @@ public class Game : MonoBehaviour
 	// ============================================================================
 	private void setDefaultInt()
 	{
-		_iTotalEnabledGamePosition = 0x0;
-		_iTotalMovingJewels = 0x0;
-		_iTotalRunningExplosion = 0x0;
-		_iTotalJewelWaitingToRespawn = 0x0;
-		_iTotalActiveJewels = 0x0;
-		_iTotalJewelSideCheck = 0x0;
-		_iTotalActiveBlocks = 0x0;
-		_iTotalGetDownfall = 0x0;
-		_iTotalGetEscaper = 0x0;
-		_iTotalActiveJewels = 0x0;
-		_iTotalJewelSideCheck = 0x0;
-		_iTotalActiveBlocks = 0x0;
-		_iTotalGetDownfall = 0x0;
-		_iTotalGetEscaper = 0x0;
-		_iGlobalMultiplicator = 0x1;
+		_iTotalEnabledGamePosition = 0;
+		_iTotalMovingJewels = 0;
+		_iTotalRunningExplosion = 0;
+		_iTotalJewelWaitingToRespawn = 0;
+		_iTotalActiveJewels = 0;
+		_iTotalJewelSideCheck = 0;
+		_iTotalActiveBlocks = 0;
+		_iTotalGetDownfall = 0;
+		_iTotalGetEscaper = 0;
+		_iTotalActiveJewels = 0;
+		_iTotalJewelSideCheck = 0;
+		_iTotalActiveBlocks = 0;
+		_iTotalGetDownfall = 0;
+		_iTotalGetEscaper = 0;
+		_iGlobalMultiplicator = 1;
 	}
 
 	// ============================================================================
@@ -1429,7 +1429,7 @@ public class Game : MonoBehaviour
 			_alJewelToDestroy.AddRange(_alJewelVertical);
 			_alJewelToDestroy.AddRange(_alJewelHorizontal);
 			_alJewelToDestroy.Remove(_scrGameObj[_iX, _iY]);
-			comboBomb(_scrGameObj[_iX, _iY], 0x3);
+			comboBomb(_scrGameObj[_iX, _iY], 3);
 			return _alJewelToDestroy.Count > _confGame._iStartValue;
 		}
 		// An L or T shape (at least 2 each way) gives a classic bomb (1). The center is protected
@@ -1440,7 +1440,7 @@ public class Game : MonoBehaviour
 			_alJewelToDestroy.AddRange(_alJewelHorizontal);
 			_alJewelToDestroy.Remove(_scrGameObj[_iX, _iY]);
 			_scrGameObj[_iX, _iY]._bIsProtected = true;
-			comboBomb(_scrGameObj[_iX, _iY], 0x1);
+			comboBomb(_scrGameObj[_iX, _iY], 1);
 			return _alJewelToDestroy.Count > 0;
 		}
 		// Four in a row horizontally gives bonus 7, which setJewelBonus maps to a vertical bomb.
@@ -1452,7 +1452,7 @@ public class Game : MonoBehaviour
 			_alJewelToDestroy.AddRange(_alJewelHorizontal);
 			_alJewelToDestroy.Remove(_scrGameObj[_iX, _iY]);
 			_scrGameObj[_iX, _iY]._bIsProtected = true;
-			comboBomb(_scrGameObj[_iX, _iY], 0x7);
+			comboBomb(_scrGameObj[_iX, _iY], 7);
 			editJewelMultiplicator(_alJewelToDestroy);
 			return _alJewelToDestroy.Count > 0;
 		}
@@ -1463,7 +1463,7 @@ public class Game : MonoBehaviour
 			_alJewelToDestroy.AddRange(_alJewelHorizontal);
 			_alJewelToDestroy.Remove(_scrGameObj[_iX, _iY]);
 			_scrGameObj[_iX, _iY]._bIsProtected = true;
-			comboBomb(_scrGameObj[_iX, _iY], 0x2);
+			comboBomb(_scrGameObj[_iX, _iY], 2);
 			editJewelMultiplicator(_alJewelToDestroy);
 			return _alJewelToDestroy.Count > 0;
 		}
@@ -1474,7 +1474,7 @@ public class Game : MonoBehaviour
 			_alJewelToDestroy.AddRange(_alJewelHorizontal);
 			_alJewelToDestroy.Remove(_scrGameObj[_iX, _iY]);
 			_scrGameObj[_iX, _iY]._bIsProtected = true;
-			comboBomb(_scrGameObj[_iX, _iY], 0x1);
+			comboBomb(_scrGameObj[_iX, _iY], 1);
 			editJewelMultiplicator(_alJewelToDestroy);
 			return _alJewelToDestroy.Count > 0;
 		}
@@ -1509,43 +1509,43 @@ public class Game : MonoBehaviour
 		_bGlobalProtection = true;
 		// If the center was already a bomb, that bomb goes off through a Spine animation, and the
 		// new bonus is stored on the jewel first.
-		if (_tmpJewel._iBonus == 0x1)
+		if (_tmpJewel._iBonus == 1)
 		{
 			transformBombClassicExplosion(_tmpJewel._iX, _tmpJewel._iY, _iBonus, true);
 		}
-		else if (_tmpJewel._iBonus == 0x7)
+		else if (_tmpJewel._iBonus == 7)
 		{
 			transformBombVerticalExplosion(_tmpJewel._iX, _tmpJewel._iY, _iBonus, true);
 		}
-		else if (_tmpJewel._iBonus == 0x2)
+		else if (_tmpJewel._iBonus == 2)
 		{
 			transformBombHorizontalExplosion(_tmpJewel._iX, _tmpJewel._iY, _iBonus, true);
 		}
-		else if (_tmpJewel._iBonus == 0x3)
+		else if (_tmpJewel._iBonus == 3)
 		{
 			_tmpJewel.setMultiplicator(0);
 		}
-		else if (_tmpJewel._iBonus == 0x5)
+		else if (_tmpJewel._iBonus == 5)
 		{
 			_scrSceneGame.incScore(_scoreSystem._iScoreEscape);
 			_scrSceneGame.updateEscapeCount(_confGame._iDefIntVal);
-			_scrGameObjExplosion[_tmpJewel._iX, _tmpJewel._iY].playExplosion(JewelExplosion.ExplosionType.classic, _scrGameObj[_tmpJewel._iX, _tmpJewel._iY]._iType, true, _scoreSystem._iScoreEscape, _tmpJewel._iX % 0x2 == 0x0);
-			if (_iBonus == 0x1)
+			_scrGameObjExplosion[_tmpJewel._iX, _tmpJewel._iY].playExplosion(JewelExplosion.ExplosionType.classic, _scrGameObj[_tmpJewel._iX, _tmpJewel._iY]._iType, true, _scoreSystem._iScoreEscape, _tmpJewel._iX % 2 == 0);
+			if (_iBonus == 1)
 			{
 				_tmpJewel._iBonus = 0;
 				_tmpJewel.setBombByBonus(_iBonus, false);
 			}
-			else if (_iBonus == 0x7)
+			else if (_iBonus == 7)
 			{
 				_tmpJewel._iBonus = 0;
 				_tmpJewel.setBombByBonus(_iBonus, false);
 			}
-			else if (_iBonus == 0x2)
+			else if (_iBonus == 2)
 			{
 				_tmpJewel._iBonus = 0;
 				_tmpJewel.setBombByBonus(_iBonus, false);
 			}
-			else if (_iBonus == 0x3)
+			else if (_iBonus == 3)
 			{
 				_tmpJewel._iBonus = 0;
 				_tmpJewel.setMultiplicator(0);
@@ -1587,7 +1587,7 @@ public class Game : MonoBehaviour
 		{
 			// Columns left to right, rows from the top down. Jewels already used in a crossing are
 			// skipped through _alBombTest.
-			for (int num = _confLevel._iTOTAL_ROWS - 0x1; num >= _confGame._iStartValue; num--)
+			for (int num = _confLevel._iTOTAL_ROWS - 1; num >= _confGame._iStartValue; num--)
 			{
 				if (_scrGameObj[i, num] != null)
 				{
@@ -1613,16 +1613,16 @@ public class Game : MonoBehaviour
 								_alBombTest.AddRange(arrayList4);
 								_alJewelToDestroy.Remove(_scrGameObj[i, num]);
 								_scrGameObj[i, num]._bIsProtected = true;
-								comboBomb(_scrGameObj[i, num], 0x1);
+								comboBomb(_scrGameObj[i, num], 1);
 								arrayList2.Add(_scrGameObj[i, num]);
 							}
-							else if (num4 == 0x1 && num5 == 0x1 && num3 == 0x1 && num2 == 0x1)
+							else if (num4 == 1 && num5 == 1 && num3 == 1 && num2 == 1)
 							{
 								_alBombTest.AddRange(arrayList3);
 								_alBombTest.AddRange(arrayList4);
 								_alJewelToDestroy.Remove(_scrGameObj[i, num]);
 								_scrGameObj[i, num]._bIsProtected = true;
-								comboBomb(_scrGameObj[i, num], 0x1);
+								comboBomb(_scrGameObj[i, num], 1);
 								arrayList2.Add(_scrGameObj[i, num]);
 							}
 						}
@@ -1648,16 +1648,16 @@ public class Game : MonoBehaviour
 										_alBombTest.AddRange(arrayList6);
 										_alJewelToDestroy.Remove(_scrGameObj[i, num]);
 										_scrGameObj[i, num]._bIsProtected = true;
-										comboBomb(_scrGameObj[i, num], 0x1);
+										comboBomb(_scrGameObj[i, num], 1);
 										arrayList2.Add(_scrGameObj[i, num]);
 									}
-									else if (num8 == 0x1 && num9 == 0x1 && num7 == 0x1 && num6 == 0x1)
+									else if (num8 == 1 && num9 == 1 && num7 == 1 && num6 == 1)
 									{
 										_alBombTest.AddRange(arrayList5);
 										_alBombTest.AddRange(arrayList6);
 										_alJewelToDestroy.Remove(_scrGameObj[i, num]);
 										_scrGameObj[i, num]._bIsProtected = true;
-										comboBomb(_scrGameObj[i, num], 0x1);
+										comboBomb(_scrGameObj[i, num], 1);
 										arrayList2.Add(_scrGameObj[i, num]);
 									}
 								}
@@ -1668,7 +1668,7 @@ public class Game : MonoBehaviour
 								// Each new group of 3 or more gets the current global multiplier,
 								// and the next group gets one more. For example, cascades score
 								// x1, x2, x3.
-								if (_alJewelToDestroy.Count >= 0x3)
+								if (_alJewelToDestroy.Count >= 3)
 								{
 									arrayList.AddRange(_alJewelToDestroy);
 									_scrMessageController.updateCounter();
@@ -1770,7 +1770,7 @@ public class Game : MonoBehaviour
 		}
 		// Two spectrum bombs clear every destroyable jewel. Like every consumed swap below, it
 		// uses a move unless the free-move booster is armed.
-		if (_jSelected._iBonus == 0x3 && _jSwaped._iBonus == 0x3)
+		if (_jSelected._iBonus == 3 && _jSwaped._iBonus == 3)
 		{
 			_jSelected._iBonus = 0;
 			_jSwaped._iBonus = 0;
@@ -1796,13 +1796,13 @@ public class Game : MonoBehaviour
 			_scrTmpSwapped = null;
 			return false;
 		}
-		if (_jSelected._iBonus == 0x3 || _jSwaped._iBonus == 0x3)
+		if (_jSelected._iBonus == 3 || _jSwaped._iBonus == 3)
 		{
-			if (_jSelected._iBonus == 0x3)
+			if (_jSelected._iBonus == 3)
 			{
 				// A spectrum bomb swapped with a downfall object (4) is not triggered here and
 				// falls through to normal grouping.
-				if (_jSwaped._iBonus != 0x4)
+				if (_jSwaped._iBonus != 4)
 				{
 					_jSelected._iBonus = 0;
 					bombSpectrumExplosion(_jSelected._iX, _jSelected._iY, _jSwaped._iType, _jSwaped._iBonus);
@@ -1828,7 +1828,7 @@ public class Game : MonoBehaviour
 					return false;
 				}
 			}
-			else if (_jSwaped._iBonus == 0x3 && _jSelected._iBonus != 0x4)
+			else if (_jSwaped._iBonus == 3 && _jSelected._iBonus != 4)
 			{
 				_jSwaped._iBonus = 0;
 				bombSpectrumExplosion(_jSwaped._iX, _jSwaped._iY, _jSelected._iType, _jSelected._iBonus);
@@ -1854,7 +1854,7 @@ public class Game : MonoBehaviour
 				return false;
 			}
 		}
-		if (_jSelected._iBonus != 0 && _jSwaped._iBonus != 0 && _jSelected._iBonus != 0x4 && _jSwaped._iBonus != 0x4 && prepareBonusCombination(_jSelected, _jSwaped))
+		if (_jSelected._iBonus != 0 && _jSwaped._iBonus != 0 && _jSelected._iBonus != 4 && _jSwaped._iBonus != 4 && prepareBonusCombination(_jSelected, _jSwaped))
 		{
 			if (_bBonusMove)
 			{
@@ -1884,7 +1884,7 @@ public class Game : MonoBehaviour
 		bool flag5 = finalGroupObject(arrayList, _jSelected._iX, _jSelected._iY, _jSelected._iType, false, false);
 		// Multiplier 1 goes to the selected jewel's group and 2 to the swapped jewel's group, and
 		// later cascade groups continue from there.
-		_iGlobalMultiplicator = 0x1;
+		_iGlobalMultiplicator = 1;
 		if (flag5)
 		{
 			for (int i = _confGame._iStartValue; i < _alJewelToDestroy.Count; i++)
@@ -1911,7 +1911,7 @@ public class Game : MonoBehaviour
 					}
 					else
 					{
-						jewel.setMultiplicator(0x2);
+						jewel.setMultiplicator(2);
 					}
 				}
 			}
@@ -1975,13 +1975,13 @@ public class Game : MonoBehaviour
 	// Two classic bombs swapped together explode in a larger area.
 	private bool prepareBonusCombination(Jewel _jSelected, Jewel _jSwaped)
 	{
-		if (_jSelected._iBonus == 0x1 && _jSwaped._iBonus == 0x1)
+		if (_jSelected._iBonus == 1 && _jSwaped._iBonus == 1)
 		{
 			bombCombClassic2x(_jSelected._iX, _jSelected._iY, _jSwaped._iX, _jSwaped._iY);
 			return true;
 		}
 		// Already handled before this call, so this branch only reports true.
-		if (_jSelected._iBonus == 0x3 && _jSwaped._iBonus == 0x3)
+		if (_jSelected._iBonus == 3 && _jSwaped._iBonus == 3)
 		{
 			return true;
 		}
@@ -2075,13 +2075,13 @@ public class Game : MonoBehaviour
 			return 0;
 		}
 		_alTestGroup.Add(jewel);
-		return 0x1 + testOnLeft(_alTestGroup, _iX - 1, _iY, _iType, false);
+		return 1 + testOnLeft(_alTestGroup, _iX - 1, _iY, _iType, false);
 	}
 
 	// ============================================================================
 	private int testOnRight(ArrayList _alTestGroup, int _iX, int _iY, int _iType, bool _bExists = false)
 	{
-		if (_iX == _confLevel._iTOTAL_COLS - 0x1)
+		if (_iX == _confLevel._iTOTAL_COLS - 1)
 		{
 			return 0;
 		}
@@ -2091,14 +2091,14 @@ public class Game : MonoBehaviour
 			return 0;
 		}
 		_alTestGroup.Add(jewel);
-		return 0x1 + testOnRight(_alTestGroup, _iX + 1, _iY, _iType, false);
+		return 1 + testOnRight(_alTestGroup, _iX + 1, _iY, _iType, false);
 	}
 
 	// ============================================================================
 	// Same for Y as for X values.
 	private int testOnUp(ArrayList _alTestGroup, int _iX, int _iY, int _iType, bool _bExists = false)
 	{
-		if (_iY == _confLevel._iTOTAL_ROWS - 0x1)
+		if (_iY == _confLevel._iTOTAL_ROWS - 1)
 		{
 			return 0;
 		}
@@ -2108,24 +2108,24 @@ public class Game : MonoBehaviour
 			return 0;
 		}
 		_alTestGroup.Add(jewel);
-		return 0x1 + testOnUp(_alTestGroup, _iX, _iY + 1, _iType, false);
+		return 1 + testOnUp(_alTestGroup, _iX, _iY + 1, _iType, false);
 	}
 
 	// ============================================================================
 	private int testOnDown(ArrayList _alTestGroup, int _iX, int _iY, int _iType, bool _bExists = false)
 	{
 		// Row 0 is the bottom edge.
-		if (_iY == 0x0)
+		if (_iY == 0)
 		{
 			return 0;
 		}
-		Jewel jewel = _scrGameObj[_iX, _iY - 0x1];
+		Jewel jewel = _scrGameObj[_iX, _iY - 1];
 		if (!test(jewel, _iType))
 		{
 			return 0;
 		}
 		_alTestGroup.Add(jewel);
-		return 0x1 + testOnDown(_alTestGroup, _iX, _iY - 0x1, _iType, false);
+		return 1 + testOnDown(_alTestGroup, _iX, _iY - 1, _iType, false);
 	}
 
 	// ============================================================================
@@ -2402,34 +2402,34 @@ public class Game : MonoBehaviour
 				// In block mode, a cleared block adds _iScoreBlock to the jewel score. For
 				// example, multiplier 2, jewel score 10 and block score 50 give 70.
 				_scrSceneGame.incScore(_scrGameObj[_iX, _iY].getMultiplicator() * _scoreSystem._iScoreJewel + _scoreSystem._iScoreBlock);
-				_scrGameObjExplosion[_iX, _iY].playExplosion(JewelExplosion.ExplosionType.classic, _scrGameObj[_iX, _iY]._iType, true, _scrGameObj[_iX, _iY].getMultiplicator() * _scoreSystem._iScoreJewel + _scoreSystem._iScoreBlock, _iX % 0x2 == 0x0);
+				_scrGameObjExplosion[_iX, _iY].playExplosion(JewelExplosion.ExplosionType.classic, _scrGameObj[_iX, _iY]._iType, true, _scrGameObj[_iX, _iY].getMultiplicator() * _scoreSystem._iScoreJewel + _scoreSystem._iScoreBlock, _iX % 2 == 0);
 			}
 			else
 			{
 				_scrSceneGame.incScore(_scrGameObj[_iX, _iY].getMultiplicator() * _scoreSystem._iScoreJewel);
-				_scrGameObjExplosion[_iX, _iY].playExplosion(JewelExplosion.ExplosionType.classic, _scrGameObj[_iX, _iY]._iType, true, _scrGameObj[_iX, _iY].getMultiplicator() * _scoreSystem._iScoreJewel, _iX % 0x2 == 0x0);
+				_scrGameObjExplosion[_iX, _iY].playExplosion(JewelExplosion.ExplosionType.classic, _scrGameObj[_iX, _iY]._iType, true, _scrGameObj[_iX, _iY].getMultiplicator() * _scoreSystem._iScoreJewel, _iX % 2 == 0);
 			}
 		}
 		else if (_scrSceneGame.IsModeEscape())
 		{
 			// Escape objects score a flat _iScoreEscape and count toward the escape goal, ignoring
 			// the multiplier.
-			if (_scrGameObj[_iX, _iY]._iBonus == 0x5)
+			if (_scrGameObj[_iX, _iY]._iBonus == 5)
 			{
 				_scrSceneGame.incScore(_scoreSystem._iScoreEscape);
 				_scrSceneGame.updateEscapeCount(_confGame._iDefIntVal);
-				_scrGameObjExplosion[_iX, _iY].playExplosion(JewelExplosion.ExplosionType.classic, _scrGameObj[_iX, _iY]._iType, true, _scoreSystem._iScoreEscape, _iX % 0x2 == 0x0);
+				_scrGameObjExplosion[_iX, _iY].playExplosion(JewelExplosion.ExplosionType.classic, _scrGameObj[_iX, _iY]._iType, true, _scoreSystem._iScoreEscape, _iX % 2 == 0);
 			}
 			else
 			{
 				_scrSceneGame.incScore(_scrGameObj[_iX, _iY].getMultiplicator() * _scoreSystem._iScoreJewel);
-				_scrGameObjExplosion[_iX, _iY].playExplosion(JewelExplosion.ExplosionType.classic, _scrGameObj[_iX, _iY]._iType, true, _scrGameObj[_iX, _iY].getMultiplicator() * _scoreSystem._iScoreJewel, _iX % 0x2 == 0x0);
+				_scrGameObjExplosion[_iX, _iY].playExplosion(JewelExplosion.ExplosionType.classic, _scrGameObj[_iX, _iY]._iType, true, _scrGameObj[_iX, _iY].getMultiplicator() * _scoreSystem._iScoreJewel, _iX % 2 == 0);
 			}
 		}
 		else
 		{
 			_scrSceneGame.incScore(_scrGameObj[_iX, _iY].getMultiplicator() * _scoreSystem._iScoreJewel);
-			_scrGameObjExplosion[_iX, _iY].playExplosion(JewelExplosion.ExplosionType.classic, _scrGameObj[_iX, _iY]._iType, true, _scrGameObj[_iX, _iY].getMultiplicator() * _scoreSystem._iScoreJewel, _iX % 0x2 == 0x0);
+			_scrGameObjExplosion[_iX, _iY].playExplosion(JewelExplosion.ExplosionType.classic, _scrGameObj[_iX, _iY]._iType, true, _scrGameObj[_iX, _iY].getMultiplicator() * _scoreSystem._iScoreJewel, _iX % 2 == 0);
 		}
 		_scrGameObj[_iX, _iY].destroyJewel();
 	}
@@ -2595,7 +2595,7 @@ public class Game : MonoBehaviour
 		crossColDown(_iX, _iY);
 		// Clears the rows and columns next to the center as well, giving a band three cells wide
 		// in each direction.
-		int num = _iY - 0x1;
+		int num = _iY - 1;
 		for (int i = 0; i < _confLevel._iTOTAL_COLS; i++)
 		{
 			if (isPossiblePosX(i) && isPossiblePosY(num) && isPossibleToDestroy(i, num) && !_scrGameObj[i, num]._bIsProtected)
@@ -2604,7 +2604,7 @@ public class Game : MonoBehaviour
 				_alJewelToDestroy.Add(_scrGameObj[i, num]);
 			}
 		}
-		num = _iY + 0x1;
+		num = _iY + 1;
 		for (int j = 0; j < _confLevel._iTOTAL_COLS; j++)
 		{
 			if (isPossiblePosX(j) && isPossiblePosY(num) && isPossibleToDestroy(j, num) && !_scrGameObj[j, num]._bIsProtected)
@@ -2613,8 +2613,8 @@ public class Game : MonoBehaviour
 				_alJewelToDestroy.Add(_scrGameObj[j, num]);
 			}
 		}
-		int num2 = _iX - 0x1;
-		for (int k = _confLevel._iTOTAL_ROWS - 0x1; k >= 0; k--)
+		int num2 = _iX - 1;
+		for (int k = _confLevel._iTOTAL_ROWS - 1; k >= 0; k--)
 		{
 			if (isPossiblePosX(num2) && isPossiblePosY(k) && isPossibleToDestroy(num2, k) && !_scrGameObj[num2, k]._bIsProtected)
 			{
@@ -2622,8 +2622,8 @@ public class Game : MonoBehaviour
 				_alJewelToDestroy.Add(_scrGameObj[num2, k]);
 			}
 		}
-		num2 = _iX + 0x1;
-		for (int l = _confLevel._iTOTAL_ROWS - 0x1; l >= 0; l--)
+		num2 = _iX + 1;
+		for (int l = _confLevel._iTOTAL_ROWS - 1; l >= 0; l--)
 		{
 			if (isPossiblePosX(num2) && isPossiblePosY(l) && isPossibleToDestroy(num2, l) && !_scrGameObj[num2, l]._bIsProtected)
 			{
@@ -2697,7 +2697,7 @@ public class Game : MonoBehaviour
 			camController = Camera.main.transform.parent.GetComponent<CameraController>();
 		}
 		camController.ShakeCamera(1, 3, 3);
-		_scrGameObjExplosion[_iX, _iY].playExplosion(JewelExplosion.ExplosionType.spectrum, _scrGameObj[_iX, _iY]._iType, true, 0, _iX % 0x2 == 0x0);
+		_scrGameObjExplosion[_iX, _iY].playExplosion(JewelExplosion.ExplosionType.spectrum, _scrGameObj[_iX, _iY]._iType, true, 0, _iX % 2 == 0);
 		addJewelToDestroy(_iX, _iY);
 		// A negative type means "no color chosen", so one is drawn at random.
 		int num = ((_iType >= 0) ? _iType : UnityEngine.Random.Range(0, _confLevel._iTotalColors));
@@ -2779,13 +2779,13 @@ public class Game : MonoBehaviour
 		int num = _confGame._iStartValue;
 		for (int i = _confGame._iStartValue; i < _confLevel._iTOTAL_COLS; i++)
 		{
-			if (_scrGameObj[i, num] != null && _scrGameObj[i, num].isEnable() && _scrGameObj[i, num]._iBonus == 0x4)
+			if (_scrGameObj[i, num] != null && _scrGameObj[i, num].isEnable() && _scrGameObj[i, num]._iBonus == 4)
 			{
 				_scrGameObj[i, num].isReadyDownfall();
 				_scrGameObj[i, num].downfallReceiveProperty(_scrSceneGame._components._goDowngfallTarget.transform.position);
 				_scrGameObj[i, num].startDownfallRecevive();
 				_scrSceneGame.incScore(_scoreSystem._iScoreDownFall);
-				_scrGameObjExplosion[i, num].playExplosion(JewelExplosion.ExplosionType.downfall, 0x4, true, _scoreSystem._iScoreDownFall, i % 0x2 == 0x0);
+				_scrGameObjExplosion[i, num].playExplosion(JewelExplosion.ExplosionType.downfall, 4, true, _scoreSystem._iScoreDownFall, i % 2 == 0);
 				return true;
 			}
 		}
@@ -2837,7 +2837,7 @@ public class Game : MonoBehaviour
 		// Random.Range excludes the upper bound, so index is always a valid entry.
 		int index = UnityEngine.Random.Range(_confGame._iStartValue, _alJewelEscaperTested.Count);
 		EscapeGenerator escapeGenerator2 = _alJewelEscaperTested[index] as EscapeGenerator;
-		_scrGameObj[escapeGenerator2._iX, escapeGenerator2._iY].setEscapeObject(0x5);
+		_scrGameObj[escapeGenerator2._iX, escapeGenerator2._iY].setEscapeObject(5);
 	}
 
 	// ============================================================================
@@ -2847,23 +2847,23 @@ public class Game : MonoBehaviour
 		{
 			return false;
 		}
-		if (_scrGameObj[_iX, _iY]._iBonus == 0x1)
+		if (_scrGameObj[_iX, _iY]._iBonus == 1)
 		{
 			return false;
 		}
-		if (_scrGameObj[_iX, _iY]._iBonus == 0x7)
+		if (_scrGameObj[_iX, _iY]._iBonus == 7)
 		{
 			return false;
 		}
-		if (_scrGameObj[_iX, _iY]._iBonus == 0x2)
+		if (_scrGameObj[_iX, _iY]._iBonus == 2)
 		{
 			return false;
 		}
-		if (_scrGameObj[_iX, _iY]._iBonus == 0x3)
+		if (_scrGameObj[_iX, _iY]._iBonus == 3)
 		{
 			return false;
 		}
-		if (_scrGameObj[_iX, _iY]._iBonus == 0x5)
+		if (_scrGameObj[_iX, _iY]._iBonus == 5)
 		{
 			return false;
 		}
@@ -2877,7 +2877,7 @@ public class Game : MonoBehaviour
 		_iActualGameState = _STATE_HAPPY;
 		// Fireball travel time shrinks with leftover moves. For example, 5 moves give 0.7 - 0.03*4
 		// = 0.58 s, and 15 or more are clamped to 0.3 s.
-		float num = 0.7f - 0.03f * (float)(_iMoves - 0x1);
+		float num = 0.7f - 0.03f * (float)(_iMoves - 1);
 		if (num < 0.3f)
 		{
 			num = 0.3f;
@@ -3048,11 +3048,11 @@ public class Game : MonoBehaviour
 			return result;
 		}
 		// Downfall objects (4) are never destroyed. They must be collected at the bottom row.
-		if (_scrGameObj[_iX, _iY]._iBonus == 0x4)
+		if (_scrGameObj[_iX, _iY]._iBonus == 4)
 		{
 			return result;
 		}
-		if (!_bIgnoreSpectrum && _scrGameObj[_iX, _iY]._iBonus == 0x3)
+		if (!_bIgnoreSpectrum && _scrGameObj[_iX, _iY]._iBonus == 3)
 		{
 			return result;
 		}
@@ -3077,23 +3077,23 @@ public class Game : MonoBehaviour
 			return result;
 		}
 		// Happy-moment fireballs only target plain jewels: no bombs, spectrum or downfall objects.
-		if (_scrGameObj[_iX, _iY]._iBonus == 0x4)
+		if (_scrGameObj[_iX, _iY]._iBonus == 4)
 		{
 			return result;
 		}
-		if (_scrGameObj[_iX, _iY]._iBonus == 0x1)
+		if (_scrGameObj[_iX, _iY]._iBonus == 1)
 		{
 			return result;
 		}
-		if (_scrGameObj[_iX, _iY]._iBonus == 0x7)
+		if (_scrGameObj[_iX, _iY]._iBonus == 7)
 		{
 			return result;
 		}
-		if (_scrGameObj[_iX, _iY]._iBonus == 0x2)
+		if (_scrGameObj[_iX, _iY]._iBonus == 2)
 		{
 			return result;
 		}
-		if (_scrGameObj[_iX, _iY]._iBonus == 0x3)
+		if (_scrGameObj[_iX, _iY]._iBonus == 3)
 		{
 			return result;
 		}
@@ -3117,23 +3117,23 @@ public class Game : MonoBehaviour
 		{
 			return result;
 		}
-		if (_scrGameObj[_iX, _iY]._iBonus == 0x3)
+		if (_scrGameObj[_iX, _iY]._iBonus == 3)
 		{
 			return !result;
 		}
-		if (_scrGameObj[_iX, _iY]._iBonus == 0x1)
+		if (_scrGameObj[_iX, _iY]._iBonus == 1)
 		{
 			return !result;
 		}
-		if (_scrGameObj[_iX, _iY]._iBonus == 0x7)
+		if (_scrGameObj[_iX, _iY]._iBonus == 7)
 		{
 			return !result;
 		}
-		if (_scrGameObj[_iX, _iY]._iBonus == 0x2)
+		if (_scrGameObj[_iX, _iY]._iBonus == 2)
 		{
 			return !result;
 		}
-		if (_scrGameObj[_iX, _iY]._iBonus == 0x3)
+		if (_scrGameObj[_iX, _iY]._iBonus == 3)
 		{
 			return !result;
 		}
@@ -3179,7 +3179,7 @@ public class Game : MonoBehaviour
 		bool result = true;
 		// Escape (5) and downfall (4) objects are reported so the reshuffle can treat them
 		// separately.
-		if (_scrGameObj[_iX, _iY] != null && _scrGameObj[_iX, _iY].isEnable() && (_scrGameObj[_iX, _iY]._iBonus == 0x5 || _scrGameObj[_iX, _iY]._iBonus == 0x4))
+		if (_scrGameObj[_iX, _iY] != null && _scrGameObj[_iX, _iY].isEnable() && (_scrGameObj[_iX, _iY]._iBonus == 5 || _scrGameObj[_iX, _iY]._iBonus == 4))
 		{
 			return result;
 		}
@@ -3414,7 +3414,7 @@ public class Game : MonoBehaviour
 	// ============================================================================
 	public void intDownfalls()
 	{
-		_scrSceneGame.updateDownfallsCount(0x1);
+		_scrSceneGame.updateDownfallsCount(1);
 	}
 
 	// ============================================================================
@@ -3651,7 +3651,7 @@ public class Game : MonoBehaviour
 	// Axe bonus destroys one jewel after playing the axe swing animation.
 	public void GetBonusAxe(int _iX, int _iY)
 	{
-		if (isPossiblePosX(_iX) && isPossiblePosY(_iY) && _scrGameObj[_iX, _iY].isEnable() && !_scrGameObj[_iX, _iY].isProtected() && _scrGameObj[_iX, _iY]._iBonus != 0x4 && _scrGameObj[_iX, _iY]._iBonus != 0x5)
+		if (isPossiblePosX(_iX) && isPossiblePosY(_iY) && _scrGameObj[_iX, _iY].isEnable() && !_scrGameObj[_iX, _iY].isProtected() && _scrGameObj[_iX, _iY]._iBonus != 4 && _scrGameObj[_iX, _iY]._iBonus != 5)
 		{
 			GameObject gameObject = Instantiate(_gameObjects._goPrefAxe);
 			gameObject.transform.parent = _gameObjects._goGameObjContainer.transform;
@@ -3662,7 +3662,7 @@ public class Game : MonoBehaviour
 			axeAnim = true;
 			// Every other jewel is dimmed to half alpha during the swing, and AxeAnim restores
 			// them.
-			for (int num = _confLevel._iTOTAL_ROWS - 0x1; num >= 0; num--)
+			for (int num = _confLevel._iTOTAL_ROWS - 1; num >= 0; num--)
 			{
 				for (int i = _confGame._iStartValue; i < _confLevel._iTOTAL_COLS; i++)
 				{

@@ -365,7 +365,7 @@ public class Jewel : MonoBehaviour
 		_bEnable = false;
 		_game.AddRespawnWaitingJewel();
 		_eState = State.hide;
-		if (_iBonus == 0x5)
+		if (_iBonus == 5)
 		{
 			playAnimation(_animations._EscapeStep1, false);
 			playAnimation(_animations._EscapeStep2, true);
@@ -428,12 +428,12 @@ public class Jewel : MonoBehaviour
 	/// </summary>
 	public void swapEscaperUp()
 	{
-		if (_iBonus != 0x5 || !_game.isPossiblePosY(_iY + 1) || !_game.isPossibleGamePosition(_iX, _iY + 1))
+		if (_iBonus != 5 || !_game.isPossiblePosY(_iY + 1) || !_game.isPossibleGamePosition(_iX, _iY + 1))
 		{
 			return;
 		}
 		Jewel jewel = _game.getAllJewels()[_iX, _iY + 1];
-		if (!jewel._bEnable || jewel._iBonus == 0x4 || jewel._iBonus == 0x5)
+		if (!jewel._bEnable || jewel._iBonus == 4 || jewel._iBonus == 5)
 		{
 			return;
 		}
@@ -470,7 +470,7 @@ public class Jewel : MonoBehaviour
 	// on arrival and then refills like a destroyed jewel.
 	public bool isReadyDownfall()
 	{
-		return _bEnable && _iBonus == 0x4 && _iY == 0;
+		return _bEnable && _iBonus == 4 && _iY == 0;
 	}
 
 	// ============================================================================
@@ -561,26 +561,26 @@ public class Jewel : MonoBehaviour
 	// the level preview for the others; glows on bombs, ropes on escape objects.
 	private void setSprites(bool _bShow)
 	{
-		bool bBomb = _iBonus == 0x1 || _iBonus == 0x2 || _iBonus == 0x3 || _iBonus == 0x7;
+		bool bBomb = _iBonus == 1 || _iBonus == 2 || _iBonus == 3 || _iBonus == 7;
 		string sSprite;
 		switch (_iBonus)
 		{
-		case 0x1:
+		case 1:
 			sSprite = "SPR_bombsaround/" + _iType;
 			break;
-		case 0x2:
+		case 2:
 			sSprite = "SPR_bombshorizontal/" + _iType;
 			break;
-		case 0x3:
+		case 3:
 			sSprite = "IMG_bombsSpectrum";
 			break;
-		case 0x4:
+		case 4:
 			sSprite = "IMG_pearl";
 			break;
-		case 0x5:
+		case 5:
 			sSprite = "SPR_flacons/" + _iType;
 			break;
-		case 0x7:
+		case 7:
 			sSprite = "SPR_bombsvertical/" + _iType;
 			break;
 		default:
@@ -590,9 +590,9 @@ public class Jewel : MonoBehaviour
 		_tk2dJewel.SetSprite(sSprite);
 		_components._goSprJewel.SetActive(_bShow);
 		_components._goSprGlow.SetActive(_bShow && bBomb);
-		_components._goSprGlow2.SetActive(_bShow && _iBonus == 0x3);
-		_components._goSprRopeBackground.SetActive(_bShow && _iBonus == 0x5);
-		_components._goSprRopeForground.SetActive(_bShow && _iBonus == 0x5);
+		_components._goSprGlow2.SetActive(_bShow && _iBonus == 3);
+		_components._goSprRopeBackground.SetActive(_bShow && _iBonus == 5);
+		_components._goSprRopeForground.SetActive(_bShow && _iBonus == 5);
 	}
 
 	// ============================================================================
