@@ -755,45 +755,45 @@ public class Game : MonoBehaviour
 	// Dynamic tile map properties are then assigned atop.
 	private void createActiveGameWorld()
 	{
-		// num walks the level's flat arrays in row order, starting at row _iTOTAL_ROWS-1. For
-		// example, with 8 columns, num 9 is column 1 of that second processed row.
-		int num = _confGame._iStartValue;
+		// index walks the level's flat arrays in row order, starting at row _iTOTAL_ROWS-1. For
+		// example, with 8 columns, index 9 is column 1 of that second processed row.
+		int index = _confGame._iStartValue;
 		for (int i = _confLevel._iTOTAL_ROWS - 1; i >= 0; i--)
 		{
 			for (int j = _confGame._iStartValue; j < _confLevel._iTOTAL_COLS; j++)
 			{
-				_iWorld[j, i] = _confLevel._iGameWorld[num];
-				createJewelExplosion(j, i, _iWorld[j, i], num);
+				_iWorld[j, i] = _confLevel._iGameWorld[index];
+				createJewelExplosion(j, i, _iWorld[j, i], index);
 				// First pass: only jewels with a fixed color from the level data. Random ones are
 				// made in the second pass, so their no-match check already sees every fixed
 				// neighbour.
-				if (_confLevel._iGameJewels[num] <= _confLevel._iTotalColors && _confLevel._iGameJewels[num] != -1)
+				if (_confLevel._iGameJewels[index] <= _confLevel._iTotalColors && _confLevel._iGameJewels[index] != -1)
 				{
-					createJewel(j, i, num, _confLevel._iGameJewels[num], _confLevel._iGameJewelBonus[num]);
+					createJewel(j, i, index, _confLevel._iGameJewels[index], _confLevel._iGameJewelBonus[index]);
 				}
 				// World value 4 is an escape generator cell. Other positive values become blocks.
-				if (_confLevel._iGameWorld[num] > _confGame._iStartValue && _confLevel._iGameWorld[num] != 4)
+				if (_confLevel._iGameWorld[index] > _confGame._iStartValue && _confLevel._iGameWorld[index] != 4)
 				{
-					createBlocks(j, i, _confLevel._iGameWorld[num], num);
+					createBlocks(j, i, _confLevel._iGameWorld[index], index);
 				}
-				if (_confLevel._iGameWorld[num] == 4)
+				if (_confLevel._iGameWorld[index] == 4)
 				{
-					createEscapeGenerator(j, i, _confLevel._iGameWorld[num], num);
+					createEscapeGenerator(j, i, _confLevel._iGameWorld[index], index);
 				}
-				num++;
+				index++;
 			}
 		}
-		num = _confGame._iStartValue;
+		index = _confGame._iStartValue;
 		for (int k = _confLevel._iTOTAL_ROWS - 1; k >= 0; k--)
 		{
 			for (int l = _confGame._iStartValue; l < _confLevel._iTOTAL_COLS; l++)
 			{
 				// Second pass: a type above _iTotalColors or -1 means "pick a random color".
-				if (_confLevel._iGameJewels[num] > _confLevel._iTotalColors || _confLevel._iGameJewels[num] == -1)
+				if (_confLevel._iGameJewels[index] > _confLevel._iTotalColors || _confLevel._iGameJewels[index] == -1)
 				{
-					createJewel(l, k, num, _confLevel._iGameJewels[num], _confLevel._iGameJewelBonus[num]);
+					createJewel(l, k, index, _confLevel._iGameJewels[index], _confLevel._iGameJewelBonus[index]);
 				}
-				num++;
+				index++;
 			}
 		}
 		if (_confLevel._bModeDownfall)
@@ -815,32 +815,32 @@ public class Game : MonoBehaviour
 		}
 		// Restart mirrors the two-pass order of createActiveGameWorld, so random colors are drawn
 		// against fixed neighbours.
-		int num = _confGame._iStartValue;
+		int index = _confGame._iStartValue;
 		for (int k = _confLevel._iTOTAL_ROWS - 1; k >= 0; k--)
 		{
 			for (int l = _confGame._iStartValue; l < _confLevel._iTOTAL_COLS; l++)
 			{
-				if (_confLevel._iGameJewels[num] <= _confLevel._iTotalColors && _confLevel._iGameJewels[num] != -1)
+				if (_confLevel._iGameJewels[index] <= _confLevel._iTotalColors && _confLevel._iGameJewels[index] != -1)
 				{
-					restartJewel(l, k, num, _confLevel._iGameJewels[num], _confLevel._iGameJewelBonus[num]);
+					restartJewel(l, k, index, _confLevel._iGameJewels[index], _confLevel._iGameJewelBonus[index]);
 				}
-				if (_confLevel._iGameWorld[num] > _confGame._iStartValue)
+				if (_confLevel._iGameWorld[index] > _confGame._iStartValue)
 				{
-					restartBlocks(l, k, _confLevel._iGameWorld[num], num);
+					restartBlocks(l, k, _confLevel._iGameWorld[index], index);
 				}
-				num++;
+				index++;
 			}
 		}
-		num = _confGame._iStartValue;
+		index = _confGame._iStartValue;
 		for (int m = _confLevel._iTOTAL_ROWS - 1; m >= 0; m--)
 		{
 			for (int n = _confGame._iStartValue; n < _confLevel._iTOTAL_COLS; n++)
 			{
-				if (_confLevel._iGameJewels[num] > _confLevel._iTotalColors || _confLevel._iGameJewels[num] == -1)
+				if (_confLevel._iGameJewels[index] > _confLevel._iTotalColors || _confLevel._iGameJewels[index] == -1)
 				{
-					restartJewel(n, m, num, _confLevel._iGameJewels[num], _confLevel._iGameJewelBonus[num]);
+					restartJewel(n, m, index, _confLevel._iGameJewels[index], _confLevel._iGameJewelBonus[index]);
 				}
-				num++;
+				index++;
 			}
 		}
 	}
@@ -884,22 +884,22 @@ public class Game : MonoBehaviour
 		_goGameObjs[_iX, _iY].name = "Jewel" + _iPosition;
 		_scrGameObj[_iX, _iY] = _goGameObjs[_iX, _iY].GetComponent<Jewel>();
 		_scrGameObj[_iX, _iY].createJewel(this, _confGame);
-		int num = _iType;
+		int type = _iType;
 		// Random.Range with int bounds excludes the upper bound. The color is redrawn until it has
 		// no same-colored orthogonal neighbour, so the board never starts with a match.
-		if (num > _confLevel._iTotalColors || num == -1)
+		if (type > _confLevel._iTotalColors || type == -1)
 		{
 			do
 			{
-				num = UnityEngine.Random.Range(_confGame._iStartValue, _confLevel._iTotalColors);
+				type = UnityEngine.Random.Range(_confGame._iStartValue, _confLevel._iTotalColors);
 				_alJewelTestGroup.Clear();
-				testGroupObject(_alJewelTestGroup, _iX, _iY, num);
+				testGroupObject(_alJewelTestGroup, _iX, _iY, type);
 			}
 			while (_alJewelTestGroup.Count > _confGame._iStartValue);
 		}
 		// Counted before activation. setDefaultInt is the only place that clears it.
 		_iTotalActiveJewels++;
-		_scrGameObj[_iX, _iY].activateJewel(_iX, _iY, num, 0, _confGame._iStartValue);
+		_scrGameObj[_iX, _iY].activateJewel(_iX, _iY, type, 0, _confGame._iStartValue);
 		// A bonus of 0 (when _iStartValue is 0) leaves a plain jewel.
 		if (_iBonus > _confGame._iStartValue)
 		{
@@ -917,20 +917,20 @@ public class Game : MonoBehaviour
 		_goGameObjs[_iX, _iY].transform.position = GetTargetPosition(_iX, _iY);
 		_scrGameObj[_iX, _iY] = _goGameObjs[_iX, _iY].GetComponent<Jewel>();
 		_scrGameObj[_iX, _iY].createJewel(this, _confGame);
-		int num = _iType;
-		if (num > _confLevel._iTotalColors || num == -1)
+		int type = _iType;
+		if (type > _confLevel._iTotalColors || type == -1)
 		{
 			do
 			{
-				num = UnityEngine.Random.Range(_confGame._iStartValue, _confLevel._iTotalColors);
+				type = UnityEngine.Random.Range(_confGame._iStartValue, _confLevel._iTotalColors);
 				_alJewelTestGroup.Clear();
-				testGroupObject(_alJewelTestGroup, _iX, _iY, num);
+				testGroupObject(_alJewelTestGroup, _iX, _iY, type);
 			}
 			while (_alJewelTestGroup.Count > _confGame._iStartValue);
 		}
 		_iTotalActiveJewels++;
 		_scrGameObj[_iX, _iY].reset();
-		_scrGameObj[_iX, _iY].activateJewel(_iX, _iY, num, 0, _confGame._iStartValue);
+		_scrGameObj[_iX, _iY].activateJewel(_iX, _iY, type, 0, _confGame._iStartValue);
 		if (_iBonus > _confGame._iStartValue)
 		{
 			setJewelBonus(_iX, _iY, _iBonus);
@@ -994,10 +994,10 @@ public class Game : MonoBehaviour
 		_goGameObjsExpl[_iX, _iY] = (GameObject)Instantiate(_gameObjects._goPrefGameExplosion, _confLevel._v3AllGameObjectPosition[_iX, _iY], transform.rotation);
 		_goGameObjsExpl[_iX, _iY].transform.parent = _gameObjects._goGameObjExplosionContainer.transform;
 		_goGameObjsExpl[_iX, _iY].name = "Explosion" + _iPosition;
-		Vector3 vector = _confLevel._v3AllGameObjectPosition[_iX, _iY];
+		Vector3 position = _confLevel._v3AllGameObjectPosition[_iX, _iY];
 		// Explosions sit at z -4, in front of blocks (-2.5) and jewels. The z values order these
 		// layers.
-		_goGameObjsExpl[_iX, _iY].transform.position = new Vector3(vector.x, vector.y, -4.0f);
+		_goGameObjsExpl[_iX, _iY].transform.position = new Vector3(position.x, position.y, -4.0f);
 		_scrGameObjExplosion[_iX, _iY] = _goGameObjsExpl[_iX, _iY].GetComponent<JewelExplosion>();
 		_scrGameObjExplosion[_iX, _iY].Init(this, _confGame);
 	}
@@ -1015,8 +1015,8 @@ public class Game : MonoBehaviour
 		_goGameObjsBlock[_iX, _iY] = (GameObject)Instantiate(_gameObjects._goPrefTileObj, _confLevel._v3AllGameObjectPosition[_iX, _iY], transform.rotation);
 		_goGameObjsBlock[_iX, _iY].transform.parent = _gameObjects._goTileObjContainer.transform;
 		_goGameObjsBlock[_iX, _iY].name = "Block" + _iPosition;
-		Vector3 vector = _confLevel._v3AllGameObjectPosition[_iX, _iY];
-		_goGameObjsBlock[_iX, _iY].transform.position = new Vector3(vector.x, vector.y, -2.5f);
+		Vector3 position = _confLevel._v3AllGameObjectPosition[_iX, _iY];
+		_goGameObjsBlock[_iX, _iY].transform.position = new Vector3(position.x, position.y, -2.5f);
 		_scrGameTile[_iX, _iY] = _goGameObjsBlock[_iX, _iY].GetComponent<Block>();
 		_scrGameTile[_iX, _iY].createBlock(this);
 		_scrGameTile[_iX, _iY].activeBlock(_iX, _iY, _iType);
@@ -1053,8 +1053,8 @@ public class Game : MonoBehaviour
 		GameObject gameObject = (GameObject)Instantiate(_gameObjects._goPrefEscapeGenerator, _confLevel._v3AllGameObjectPosition[_iX, _iY], transform.rotation);
 		gameObject.transform.parent = _gameObjects._goTileObjContainer.transform;
 		gameObject.name = "Block" + _iPosition;
-		Vector3 vector = _confLevel._v3AllGameObjectPosition[_iX, _iY];
-		gameObject.transform.position = new Vector3(vector.x, vector.y, -2.5f);
+		Vector3 position = _confLevel._v3AllGameObjectPosition[_iX, _iY];
+		gameObject.transform.position = new Vector3(position.x, position.y, -2.5f);
 		_alJewelEscapeGenerator.Add(gameObject);
 		EscapeGenerator escapeGenerator = gameObject.GetComponent<EscapeGenerator>();
 		escapeGenerator.activateEscapeGenerator(_iX, _iY);
@@ -1137,19 +1137,19 @@ public class Game : MonoBehaviour
 					Input.ResetInputAxes();
 					_eInputState = InputState.free;
 				}
-				else if (_v2InputTouchFp.x - _v2InputTouchLp.x > (float)_iDistance)
+				else if (_v2InputTouchFp.x - _v2InputTouchLp.x > _iDistance)
 				{
 					swipeJewel(Direction.left, _scrTmpSelected._iX, _scrTmpSelected._iY);
 				}
-				else if (_v2InputTouchFp.x - _v2InputTouchLp.x < (float)(-_iDistance))
+				else if (_v2InputTouchFp.x - _v2InputTouchLp.x < -_iDistance)
 				{
 					swipeJewel(Direction.right, _scrTmpSelected._iX, _scrTmpSelected._iY);
 				}
-				else if (_v2InputTouchFp.y - _v2InputTouchLp.y < (float)(-_iDistance))
+				else if (_v2InputTouchFp.y - _v2InputTouchLp.y < -_iDistance)
 				{
 					swipeJewel(Direction.down, _scrTmpSelected._iX, _scrTmpSelected._iY);
 				}
-				else if (_v2InputTouchFp.y - _v2InputTouchLp.y > (float)_iDistance)
+				else if (_v2InputTouchFp.y - _v2InputTouchLp.y > _iDistance)
 				{
 					swipeJewel(Direction.up, _scrTmpSelected._iX, _scrTmpSelected._iY);
 				}
@@ -1197,37 +1197,37 @@ public class Game : MonoBehaviour
 			}
 			else if (_eInputState == InputState.selected)
 			{
-				float num = Input.mousePosition.x - _v3InputMouse.x;
-				float num2 = Input.mousePosition.y - _v3InputMouse.y;
+				float deltaX = Input.mousePosition.x - _v3InputMouse.x;
+				float deltaY = Input.mousePosition.y - _v3InputMouse.y;
 				if (_scrTmpSelected == null)
 				{
 					_eInputState = InputState.free;
 				}
 				else if (_bActiveBonus)
 				{
-					if (Mathf.Abs(num) < 5.0f && Mathf.Abs(num2) < 5.0f)
+					if (Mathf.Abs(deltaX) < 5.0f && Mathf.Abs(deltaY) < 5.0f)
 					{
 						GetBonusAxe(_scrTmpSelected._iX, _scrTmpSelected._iY);
 					}
 					Input.ResetInputAxes();
 					_eInputState = InputState.free;
 				}
-				else if (Mathf.Abs(num) > Mathf.Abs(num2))
+				else if (Mathf.Abs(deltaX) > Mathf.Abs(deltaY))
 				{
-					if (num > (float)_iDistance)
+					if (deltaX > _iDistance)
 					{
 						swipeJewel(Direction.right, _scrTmpSelected._iX, _scrTmpSelected._iY);
 					}
-					else if ((float)(-_iDistance) > num)
+					else if (-_iDistance > deltaX)
 					{
 						swipeJewel(Direction.left, _scrTmpSelected._iX, _scrTmpSelected._iY);
 					}
 				}
-				else if (num2 > (float)_iDistance)
+				else if (deltaY > _iDistance)
 				{
 					swipeJewel(Direction.down, _scrTmpSelected._iX, _scrTmpSelected._iY);
 				}
-				else if ((float)(-_iDistance) > num2)
+				else if (-_iDistance > deltaY)
 				{
 					swipeJewel(Direction.up, _scrTmpSelected._iX, _scrTmpSelected._iY);
 				}
@@ -1403,10 +1403,10 @@ public class Game : MonoBehaviour
 		// Counts exclude the center cell. Callers use a non-empty result to reject a color.
 		_alJewelVertical.Clear();
 		_alJewelHorizontal.Clear();
-		int num = testOnLeft(_alJewelHorizontal, _iX, _iY, _iType);
-		int num2 = testOnRight(_alJewelHorizontal, _iX, _iY, _iType);
-		int num3 = testOnUp(_alJewelVertical, _iX, _iY, _iType);
-		int num4 = testOnDown(_alJewelVertical, _iX, _iY, _iType);
+		testOnLeft(_alJewelHorizontal, _iX, _iY, _iType);
+		testOnRight(_alJewelHorizontal, _iX, _iY, _iType);
+		testOnUp(_alJewelVertical, _iX, _iY, _iType);
+		testOnDown(_alJewelVertical, _iX, _iY, _iType);
 		_alTestGroup.AddRange(_alJewelHorizontal);
 		_alTestGroup.AddRange(_alJewelVertical);
 		return _alTestGroup.Count > _confGame._iStartValue;
@@ -1419,12 +1419,12 @@ public class Game : MonoBehaviour
 	{
 		_alJewelVertical.Clear();
 		_alJewelHorizontal.Clear();
-		int num = testOnLeft(_alJewelHorizontal, _iX, _iY, _iType, _bCheckDuplicates);
-		int num2 = testOnRight(_alJewelHorizontal, _iX, _iY, _iType, _bCheckDuplicates);
-		int num3 = testOnUp(_alJewelVertical, _iX, _iY, _iType, _bCheckDuplicates);
-		int num4 = testOnDown(_alJewelVertical, _iX, _iY, _iType, _bCheckDuplicates);
+		int left = testOnLeft(_alJewelHorizontal, _iX, _iY, _iType, _bCheckDuplicates);
+		int right = testOnRight(_alJewelHorizontal, _iX, _iY, _iType, _bCheckDuplicates);
+		int up = testOnUp(_alJewelVertical, _iX, _iY, _iType, _bCheckDuplicates);
+		int down = testOnDown(_alJewelVertical, _iX, _iY, _iType, _bCheckDuplicates);
 		// Five or more in a line: the center becomes a spectrum bomb and the rest are destroyed.
-		if (num + num2 >= 4 || num3 + num4 >= 4)
+		if (left + right >= 4 || up + down >= 4)
 		{
 			_alJewelToDestroy.AddRange(_alJewelVertical);
 			_alJewelToDestroy.AddRange(_alJewelHorizontal);
@@ -1434,7 +1434,7 @@ public class Game : MonoBehaviour
 		}
 		// An L or T shape (at least 2 each way) gives a classic bomb (1). The center is protected
 		// so it survives as the bomb.
-		if (num + num2 >= 2 && num3 + num4 >= 2)
+		if (left + right >= 2 && up + down >= 2)
 		{
 			_alJewelToDestroy.AddRange(_alJewelVertical);
 			_alJewelToDestroy.AddRange(_alJewelHorizontal);
@@ -1445,7 +1445,7 @@ public class Game : MonoBehaviour
 		}
 		// Four in a row horizontally gives bonus 7, which setJewelBonus maps to a vertical bomb.
 		// Four in a column gives 2, the horizontal bomb.
-		if (num + num2 >= 3)
+		if (left + right >= 3)
 		{
 			_alJewelVertical.Clear();
 			_alJewelToDestroy.AddRange(_alJewelVertical);
@@ -1456,7 +1456,7 @@ public class Game : MonoBehaviour
 			editJewelMultiplicator(_alJewelToDestroy);
 			return _alJewelToDestroy.Count > 0;
 		}
-		if (num3 + num4 >= 3)
+		if (up + down >= 3)
 		{
 			_alJewelHorizontal.Clear();
 			_alJewelToDestroy.AddRange(_alJewelVertical);
@@ -1468,7 +1468,7 @@ public class Game : MonoBehaviour
 			return _alJewelToDestroy.Count > 0;
 		}
 		// A plus shape with exactly one neighbour per side also makes a classic bomb.
-		if (num3 == 1 && num4 == 1 && num2 == 1 && num == 1)
+		if (up == 1 && down == 1 && right == 1 && left == 1)
 		{
 			_alJewelToDestroy.AddRange(_alJewelVertical);
 			_alJewelToDestroy.AddRange(_alJewelHorizontal);
@@ -1479,14 +1479,14 @@ public class Game : MonoBehaviour
 			return _alJewelToDestroy.Count > 0;
 		}
 		// A plain line of 3 adds the center too, because only lines that make a bomb keep it.
-		if (num + num2 == 2)
+		if (left + right == 2)
 		{
 			_alJewelVertical.Clear();
 			_alJewelHorizontal.Add(_scrGameObj[_iX, _iY]);
 			_alJewelToDestroy.AddRange(_alJewelHorizontal);
 			return _alJewelToDestroy.Count > 0;
 		}
-		if (num3 + num4 == 2)
+		if (up + down == 2)
 		{
 			_alJewelHorizontal.Clear();
 			_alJewelVertical.Add(_scrGameObj[_iX, _iY]);
@@ -1579,98 +1579,98 @@ public class Game : MonoBehaviour
 	// of grouped jewels are turned into classic bombs.
 	private void checkForCombo()
 	{
-		ArrayList arrayList = new ArrayList();
-		ArrayList arrayList2 = new ArrayList();
+		ArrayList groups = new ArrayList();
+		ArrayList newBombs = new ArrayList();
 		_alBombTest.Clear();
-		arrayList2.Clear();
+		newBombs.Clear();
 		for (int i = _confGame._iStartValue; i < _confLevel._iTOTAL_COLS; i++)
 		{
 			// Columns left to right, rows from the top down. Jewels already used in a crossing are
 			// skipped through _alBombTest.
-			for (int num = _confLevel._iTOTAL_ROWS - 1; num >= _confGame._iStartValue; num--)
+			for (int row = _confLevel._iTOTAL_ROWS - 1; row >= _confGame._iStartValue; row--)
 			{
-				if (_scrGameObj[i, num] != null)
+				if (_scrGameObj[i, row] != null)
 				{
-					if (_scrGameObj[i, num].isEnable())
+					if (_scrGameObj[i, row].isEnable())
 					{
-						if (isJewelOnGroup(_scrGameObj[i, num]))
+						if (isJewelOnGroup(_scrGameObj[i, row]))
 						{
-							if (_alBombTest.Contains(_scrGameObj[i, num]))
+							if (_alBombTest.Contains(_scrGameObj[i, row]))
 							{
 								continue;
 							}
-							ArrayList arrayList3 = new ArrayList();
-							ArrayList arrayList4 = new ArrayList();
-							int num2 = testOnLeft(arrayList3, i, num, _scrGameObj[i, num]._iType);
-							int num3 = testOnRight(arrayList3, i, num, _scrGameObj[i, num]._iType);
-							int num4 = testOnUp(arrayList4, i, num, _scrGameObj[i, num]._iType);
-							int num5 = testOnDown(arrayList4, i, num, _scrGameObj[i, num]._iType);
+							ArrayList horizontal = new ArrayList();
+							ArrayList vertical = new ArrayList();
+							int left = testOnLeft(horizontal, i, row, _scrGameObj[i, row]._iType);
+							int right = testOnRight(horizontal, i, row, _scrGameObj[i, row]._iType);
+							int up = testOnUp(vertical, i, row, _scrGameObj[i, row]._iType);
+							int down = testOnDown(vertical, i, row, _scrGameObj[i, row]._iType);
 							// A crossing inside an existing destroy group becomes a classic bomb
 							// and is taken out of the destroy list.
-							if (num2 + num3 >= 2 && num4 + num5 >= 2)
+							if (left + right >= 2 && up + down >= 2)
 							{
-								_alBombTest.AddRange(arrayList3);
-								_alBombTest.AddRange(arrayList4);
-								_alJewelToDestroy.Remove(_scrGameObj[i, num]);
-								_scrGameObj[i, num]._bIsProtected = true;
-								comboBomb(_scrGameObj[i, num], 1);
-								arrayList2.Add(_scrGameObj[i, num]);
+								_alBombTest.AddRange(horizontal);
+								_alBombTest.AddRange(vertical);
+								_alJewelToDestroy.Remove(_scrGameObj[i, row]);
+								_scrGameObj[i, row]._bIsProtected = true;
+								comboBomb(_scrGameObj[i, row], 1);
+								newBombs.Add(_scrGameObj[i, row]);
 							}
-							else if (num4 == 1 && num5 == 1 && num3 == 1 && num2 == 1)
+							else if (up == 1 && down == 1 && right == 1 && left == 1)
 							{
-								_alBombTest.AddRange(arrayList3);
-								_alBombTest.AddRange(arrayList4);
-								_alJewelToDestroy.Remove(_scrGameObj[i, num]);
-								_scrGameObj[i, num]._bIsProtected = true;
-								comboBomb(_scrGameObj[i, num], 1);
-								arrayList2.Add(_scrGameObj[i, num]);
+								_alBombTest.AddRange(horizontal);
+								_alBombTest.AddRange(vertical);
+								_alJewelToDestroy.Remove(_scrGameObj[i, row]);
+								_scrGameObj[i, row]._bIsProtected = true;
+								comboBomb(_scrGameObj[i, row], 1);
+								newBombs.Add(_scrGameObj[i, row]);
 							}
 						}
 						else
 						{
 							// The destroy list is rebuilt per jewel. Groups found so far are kept
-							// in arrayList and restored by eliminateDuplicates.
+							// in groups and restored by eliminateDuplicates.
 							_alJewelToDestroy.Clear();
 							_alJewelTestGroup.Clear();
-							if (isJewelOnComboGroup(arrayList, _scrGameObj[i, num]))
+							if (isJewelOnComboGroup(groups, _scrGameObj[i, row]))
 							{
-								if (!_alBombTest.Contains(_scrGameObj[i, num]))
+								if (!_alBombTest.Contains(_scrGameObj[i, row]))
 								{
-									ArrayList arrayList5 = new ArrayList();
-									ArrayList arrayList6 = new ArrayList();
-									int num6 = testOnLeft(arrayList5, i, num, _scrGameObj[i, num]._iType);
-									int num7 = testOnRight(arrayList5, i, num, _scrGameObj[i, num]._iType);
-									int num8 = testOnUp(arrayList6, i, num, _scrGameObj[i, num]._iType);
-									int num9 = testOnDown(arrayList6, i, num, _scrGameObj[i, num]._iType);
-									if (num6 + num7 >= 2 && num8 + num9 >= 2)
+									ArrayList horizontal = new ArrayList();
+									ArrayList vertical = new ArrayList();
+									int left = testOnLeft(horizontal, i, row, _scrGameObj[i, row]._iType);
+									int right = testOnRight(horizontal, i, row, _scrGameObj[i, row]._iType);
+									int up = testOnUp(vertical, i, row, _scrGameObj[i, row]._iType);
+									int down = testOnDown(vertical, i, row, _scrGameObj[i, row]._iType);
+									if (left + right >= 2 && up + down >= 2)
 									{
-										_alBombTest.AddRange(arrayList5);
-										_alBombTest.AddRange(arrayList6);
-										_alJewelToDestroy.Remove(_scrGameObj[i, num]);
-										_scrGameObj[i, num]._bIsProtected = true;
-										comboBomb(_scrGameObj[i, num], 1);
-										arrayList2.Add(_scrGameObj[i, num]);
+										_alBombTest.AddRange(horizontal);
+										_alBombTest.AddRange(vertical);
+										_alJewelToDestroy.Remove(_scrGameObj[i, row]);
+										_scrGameObj[i, row]._bIsProtected = true;
+										comboBomb(_scrGameObj[i, row], 1);
+										newBombs.Add(_scrGameObj[i, row]);
 									}
-									else if (num8 == 1 && num9 == 1 && num7 == 1 && num6 == 1)
+									else if (up == 1 && down == 1 && right == 1 && left == 1)
 									{
-										_alBombTest.AddRange(arrayList5);
-										_alBombTest.AddRange(arrayList6);
-										_alJewelToDestroy.Remove(_scrGameObj[i, num]);
-										_scrGameObj[i, num]._bIsProtected = true;
-										comboBomb(_scrGameObj[i, num], 1);
-										arrayList2.Add(_scrGameObj[i, num]);
+										_alBombTest.AddRange(horizontal);
+										_alBombTest.AddRange(vertical);
+										_alJewelToDestroy.Remove(_scrGameObj[i, row]);
+										_scrGameObj[i, row]._bIsProtected = true;
+										comboBomb(_scrGameObj[i, row], 1);
+										newBombs.Add(_scrGameObj[i, row]);
 									}
 								}
 							}
 							else
 							{
-								finalGroupObject(_alJewelTestGroup, i, num, _scrGameObj[i, num]._iType, true, true);
+								finalGroupObject(_alJewelTestGroup, i, row, _scrGameObj[i, row]._iType, true, true);
 								// Each new group of 3 or more gets the current global multiplier,
 								// and the next group gets one more. For example, cascades score
 								// x1, x2, x3.
 								if (_alJewelToDestroy.Count >= 3)
 								{
-									arrayList.AddRange(_alJewelToDestroy);
+									groups.AddRange(_alJewelToDestroy);
 									_scrMessageController.updateCounter();
 									for (int j = _confGame._iStartValue; j < _alJewelToDestroy.Count; j++)
 									{
@@ -1689,32 +1689,32 @@ public class Game : MonoBehaviour
 		}
 		// Jewels that became bombs during the scan are removed from the destroy lists so they
 		// survive.
-		for (int k = _confGame._iStartValue; k < arrayList.Count; k++)
+		for (int k = _confGame._iStartValue; k < groups.Count; k++)
 		{
-			if (arrayList2.Contains(arrayList[k] as Jewel))
+			if (newBombs.Contains(groups[k] as Jewel))
 			{
-				_alJewelToDestroy.Remove(arrayList[k] as Jewel);
-				arrayList.Remove(arrayList[k] as Jewel);
+				_alJewelToDestroy.Remove(groups[k] as Jewel);
+				groups.Remove(groups[k] as Jewel);
 				k--;
 			}
 		}
-		eliminateDuplicates(arrayList);
+		eliminateDuplicates(groups);
 	}
 
 	// ============================================================================
 	private void eliminateDuplicates(ArrayList _alNeedEdit)
 	{
 		// Null entries and repeats are dropped, so no jewel is destroyed twice.
-		ArrayList arrayList = new ArrayList();
+		ArrayList unique = new ArrayList();
 		foreach (object item in _alNeedEdit)
 		{
-			if (!arrayList.Contains(item) && item != null)
+			if (!unique.Contains(item) && item != null)
 			{
-				arrayList.Add(item);
+				unique.Add(item);
 			}
 		}
 		_alJewelToDestroy.Clear();
-		_alJewelToDestroy.AddRange(arrayList);
+		_alJewelToDestroy.AddRange(unique);
 		setCheckCombo(false);
 		if (_alJewelToDestroy.Count > 0)
 		{
@@ -1787,10 +1787,7 @@ public class Game : MonoBehaviour
 			}
 			if (_scrSceneGame.IsModeEscape())
 			{
-				Game game = this;
-				bool flag = true;
-				_bEnableRiseAdd = flag;
-				game._bEnableRise = flag;
+				_bEnableRise = _bEnableRiseAdd = true;
 			}
 			_scrTmpSelected = null;
 			_scrTmpSwapped = null;
@@ -1818,10 +1815,7 @@ public class Game : MonoBehaviour
 					}
 					if (_scrSceneGame.IsModeEscape())
 					{
-						Game game2 = this;
-						bool flag2 = true;
-						_bEnableRiseAdd = flag2;
-						game2._bEnableRise = flag2;
+						_bEnableRise = _bEnableRiseAdd = true;
 					}
 					_scrTmpSelected = null;
 					_scrTmpSwapped = null;
@@ -1844,10 +1838,7 @@ public class Game : MonoBehaviour
 				}
 				if (_scrSceneGame.IsModeEscape())
 				{
-					Game game3 = this;
-					bool flag3 = true;
-					_bEnableRiseAdd = flag3;
-					game3._bEnableRise = flag3;
+					_bEnableRise = _bEnableRiseAdd = true;
 				}
 				_scrTmpSelected = null;
 				_scrTmpSwapped = null;
@@ -1868,24 +1859,21 @@ public class Game : MonoBehaviour
 			}
 			if (_scrSceneGame.IsModeEscape())
 			{
-				Game game4 = this;
-				bool flag4 = true;
-				_bEnableRiseAdd = flag4;
-				game4._bEnableRise = flag4;
+				_bEnableRise = _bEnableRiseAdd = true;
 			}
 			_scrTmpSelected = null;
 			_scrTmpSwapped = null;
 			return false;
 		}
-		ArrayList arrayList = new ArrayList();
-		ArrayList arrayList2 = new ArrayList();
+		ArrayList selectedGroup = new ArrayList();
+		ArrayList swappedGroup = new ArrayList();
 		_alJewelToDestroy.Clear();
 		_ePlayState = GameplayState._eGroup;
-		bool flag5 = finalGroupObject(arrayList, _jSelected._iX, _jSelected._iY, _jSelected._iType, false, false);
+		bool selectedMatched = finalGroupObject(selectedGroup, _jSelected._iX, _jSelected._iY, _jSelected._iType, false, false);
 		// Multiplier 1 goes to the selected jewel's group and 2 to the swapped jewel's group, and
 		// later cascade groups continue from there.
 		_iGlobalMultiplicator = 1;
-		if (flag5)
+		if (selectedMatched)
 		{
 			for (int i = _confGame._iStartValue; i < _alJewelToDestroy.Count; i++)
 			{
@@ -1893,10 +1881,10 @@ public class Game : MonoBehaviour
 			}
 			_iGlobalMultiplicator++;
 		}
-		bool flag6 = finalGroupObject(arrayList2, _jSwaped._iX, _jSwaped._iY, _jSwaped._iType, flag5, false);
-		if (flag6)
+		bool swappedMatched = finalGroupObject(swappedGroup, _jSwaped._iX, _jSwaped._iY, _jSwaped._iType, selectedMatched, false);
+		if (swappedMatched)
 		{
-			bool flag7 = false;
+			bool newlyTagged = false;
 			for (int j = _confGame._iStartValue; j < _alJewelToDestroy.Count; j++)
 			{
 				Jewel jewel = _alJewelToDestroy[j] as Jewel;
@@ -1904,8 +1892,8 @@ public class Game : MonoBehaviour
 				// ones from the second group get the new one.
 				if (jewel.getMultiplicator() == 0)
 				{
-					flag7 = true;
-					if (!flag5)
+					newlyTagged = true;
+					if (!selectedMatched)
 					{
 						jewel.setMultiplicator(_iGlobalMultiplicator);
 					}
@@ -1915,14 +1903,14 @@ public class Game : MonoBehaviour
 					}
 				}
 			}
-			if (flag7)
+			if (newlyTagged)
 			{
 				_iGlobalMultiplicator++;
 			}
 		}
 		// No match: the jewels swap back. With the free-move booster armed they stay swapped and
 		// only the booster is consumed.
-		if (!flag5 && !flag6)
+		if (!selectedMatched && !swappedMatched)
 		{
 			_ePlayState = GameplayState._eSwapback;
 			if (_bBonusMove)
@@ -1940,7 +1928,7 @@ public class Game : MonoBehaviour
 			_scrTmpSwapped = null;
 			return false;
 		}
-		if (flag5 || flag6)
+		if (selectedMatched || swappedMatched)
 		{
 			if (_bBonusMove)
 			{
@@ -1954,10 +1942,7 @@ public class Game : MonoBehaviour
 			}
 			if (_scrSceneGame.IsModeEscape())
 			{
-				Game game5 = this;
-				bool flag8 = true;
-				_bEnableRiseAdd = flag8;
-				game5._bEnableRise = flag8;
+				_bEnableRise = _bEnableRiseAdd = true;
 			}
 			_scrTmpSelected = null;
 			_scrTmpSwapped = null;
@@ -2155,19 +2140,19 @@ public class Game : MonoBehaviour
 		// Every entry is removed as it is processed and the index is stepped back, so the list
 		// always ends empty. Bombs reached here can queue new jewels only through their delayed
 		// callbacks.
-		for (int num = 0; num < _alJewelToDestroy.Count; num++)
+		for (int i = 0; i < _alJewelToDestroy.Count; i++)
 		{
-			Jewel jewel = _alJewelToDestroy[num] as Jewel;
+			Jewel jewel = _alJewelToDestroy[i] as Jewel;
 			if (jewel == null)
 			{
 				_alJewelToDestroy.Remove(jewel);
-				num--;
+				i--;
 			}
 			else
 			{
 				destroyJewel(jewel._iX, jewel._iY);
 				_alJewelToDestroy.Remove(jewel);
-				num--;
+				i--;
 				result = true;
 			}
 		}
@@ -2191,19 +2176,19 @@ public class Game : MonoBehaviour
 		spineExpl = true;
 		// The skin name is built as a shape prefix plus a color. For example, a classic bomb on
 		// type 0 gives "round_blue".
-		string text = string.Empty;
+		string skin = string.Empty;
 		if (!trans)
 		{
 			switch (_scrGameObj[_iX, _iY]._iBonus)
 			{
 			case 1:
-				text += "round_";
+				skin += "round_";
 				break;
 			case 7:
-				text += "vertical_";
+				skin += "vertical_";
 				break;
 			case 2:
-				text += "horizontal_";
+				skin += "horizontal_";
 				break;
 			}
 		}
@@ -2212,45 +2197,45 @@ public class Game : MonoBehaviour
 			switch (explType)
 			{
 			case JewelExplosion.ExplosionType.around:
-				text += "round_";
+				skin += "round_";
 				break;
 			case JewelExplosion.ExplosionType.horizontal:
-				text += "horizontal_";
+				skin += "horizontal_";
 				break;
 			case JewelExplosion.ExplosionType.vertical:
-				text += "vertical_";
+				skin += "vertical_";
 				break;
 			}
 		}
 		switch (_scrGameObj[_iX, _iY]._iType)
 		{
 		case 0:
-			text += "blue";
+			skin += "blue";
 			break;
 		case 1:
-			text += "pink";
+			skin += "pink";
 			break;
 		case 2:
-			text += "orange";
+			skin += "orange";
 			break;
 		case 3:
-			text += "yellow";
+			skin += "yellow";
 			break;
 		case 4:
-			text += "brown";
+			skin += "brown";
 			break;
 		case 5:
-			text += "green";
+			skin += "green";
 			break;
 		case 6:
-			text += "violet";
+			skin += "violet";
 			break;
 		case 7:
-			text += "mushroom";
+			skin += "mushroom";
 			break;
 		}
 		GameObject tmpBomb = (GameObject)Instantiate(_gameObjects._goPrefBombs);
-		tmpBomb.GetComponentInChildren<Spine.Unity.SkeletonAnimation>().skeleton.SetSkin(text);
+		tmpBomb.GetComponentInChildren<Spine.Unity.SkeletonAnimation>().skeleton.SetSkin(skin);
 		tmpBomb.transform.parent = _scrGameObj[_iX, _iY].transform.parent;
 		tmpBomb.transform.localScale = Vector3.one * 0.175f;
 		tmpBomb.transform.position = new Vector3(_scrGameObj[_iX, _iY].transform.position.x, _scrGameObj[_iX, _iY].transform.position.y, -6.0f);
@@ -2595,40 +2580,40 @@ public class Game : MonoBehaviour
 		crossColDown(_iX, _iY);
 		// Clears the rows and columns next to the center as well, giving a band three cells wide
 		// in each direction.
-		int num = _iY - 1;
+		int row = _iY - 1;
 		for (int i = 0; i < _confLevel._iTOTAL_COLS; i++)
 		{
-			if (isPossiblePosX(i) && isPossiblePosY(num) && isPossibleToDestroy(i, num) && !_scrGameObj[i, num]._bIsProtected)
+			if (isPossiblePosX(i) && isPossiblePosY(row) && isPossibleToDestroy(i, row) && !_scrGameObj[i, row]._bIsProtected)
 			{
-				_scrGameObj[i, num].setMultiplicator(0);
-				_alJewelToDestroy.Add(_scrGameObj[i, num]);
+				_scrGameObj[i, row].setMultiplicator(0);
+				_alJewelToDestroy.Add(_scrGameObj[i, row]);
 			}
 		}
-		num = _iY + 1;
+		row = _iY + 1;
 		for (int j = 0; j < _confLevel._iTOTAL_COLS; j++)
 		{
-			if (isPossiblePosX(j) && isPossiblePosY(num) && isPossibleToDestroy(j, num) && !_scrGameObj[j, num]._bIsProtected)
+			if (isPossiblePosX(j) && isPossiblePosY(row) && isPossibleToDestroy(j, row) && !_scrGameObj[j, row]._bIsProtected)
 			{
-				_scrGameObj[j, num].setMultiplicator(0);
-				_alJewelToDestroy.Add(_scrGameObj[j, num]);
+				_scrGameObj[j, row].setMultiplicator(0);
+				_alJewelToDestroy.Add(_scrGameObj[j, row]);
 			}
 		}
-		int num2 = _iX - 1;
+		int col = _iX - 1;
 		for (int k = _confLevel._iTOTAL_ROWS - 1; k >= 0; k--)
 		{
-			if (isPossiblePosX(num2) && isPossiblePosY(k) && isPossibleToDestroy(num2, k) && !_scrGameObj[num2, k]._bIsProtected)
+			if (isPossiblePosX(col) && isPossiblePosY(k) && isPossibleToDestroy(col, k) && !_scrGameObj[col, k]._bIsProtected)
 			{
-				_scrGameObj[num2, k].setMultiplicator(0);
-				_alJewelToDestroy.Add(_scrGameObj[num2, k]);
+				_scrGameObj[col, k].setMultiplicator(0);
+				_alJewelToDestroy.Add(_scrGameObj[col, k]);
 			}
 		}
-		num2 = _iX + 1;
+		col = _iX + 1;
 		for (int l = _confLevel._iTOTAL_ROWS - 1; l >= 0; l--)
 		{
-			if (isPossiblePosX(num2) && isPossiblePosY(l) && isPossibleToDestroy(num2, l) && !_scrGameObj[num2, l]._bIsProtected)
+			if (isPossiblePosX(col) && isPossiblePosY(l) && isPossibleToDestroy(col, l) && !_scrGameObj[col, l]._bIsProtected)
 			{
-				_scrGameObj[num2, l].setMultiplicator(0);
-				_alJewelToDestroy.Add(_scrGameObj[num2, l]);
+				_scrGameObj[col, l].setMultiplicator(0);
+				_alJewelToDestroy.Add(_scrGameObj[col, l]);
 			}
 		}
 	}
@@ -2700,7 +2685,7 @@ public class Game : MonoBehaviour
 		_scrGameObjExplosion[_iX, _iY].playExplosion(JewelExplosion.ExplosionType.spectrum, _scrGameObj[_iX, _iY]._iType, true, 0, _iX % 2 == 0);
 		addJewelToDestroy(_iX, _iY);
 		// A negative type means "no color chosen", so one is drawn at random.
-		int num = ((_iType >= 0) ? _iType : UnityEngine.Random.Range(0, _confLevel._iTotalColors));
+		int type = ((_iType >= 0) ? _iType : UnityEngine.Random.Range(0, _confLevel._iTotalColors));
 		for (int i = 0; i < _confLevel._iTOTAL_COLS; i++)
 		{
 			for (int j = 0; j < _confLevel._iTOTAL_ROWS; j++)
@@ -2709,7 +2694,7 @@ public class Game : MonoBehaviour
 				// by fireballs.
 				if (isPossibleToDestroy(i, j))
 				{
-					if (_scrGameObj[i, j]._iType == num)
+					if (_scrGameObj[i, j]._iType == type)
 					{
 						// Each targeted jewel gets one fireball. The fireball controller handles
 						// the destruction on arrival.
@@ -2752,16 +2737,16 @@ public class Game : MonoBehaviour
 		}
 		camController.ShakeCamera(1, 3, 3);
 		_scrGameObj[_iX, _iY]._iBonus = 0;
-		for (int num = 0; num < _confLevel._iTOTAL_COLS; num++)
+		for (int col = 0; col < _confLevel._iTOTAL_COLS; col++)
 		{
 			for (int i = 0; i < _confLevel._iTOTAL_ROWS; i++)
 			{
-				if (isPossibleToDestroy(num, i))
+				if (isPossibleToDestroy(col, i))
 				{
-					_scrGameObj[num, i].setMultiplicator(_confGame._iDefIntVal);
+					_scrGameObj[col, i].setMultiplicator(_confGame._iDefIntVal);
 					Vector3 v3Source = new Vector3(_scrGameObj[_iX, _iY].transform.position.x, _scrGameObj[_iX, _iY].transform.position.y, -3.0f);
-					Vector3 v3Destination = new Vector3(_scrGameObj[num, i].transform.position.x, _scrGameObj[num, i].transform.position.y, -3.0f);
-					_scrFireballController.PlayFireball(num, i, 0, v3Source, v3Destination);
+					Vector3 v3Destination = new Vector3(_scrGameObj[col, i].transform.position.x, _scrGameObj[col, i].transform.position.y, -3.0f);
+					_scrFireballController.PlayFireball(col, i, 0, v3Source, v3Destination);
 				}
 			}
 		}
@@ -2776,16 +2761,16 @@ public class Game : MonoBehaviour
 			return false;
 		}
 		// Row 0 is the bottom row. Only the first ready downfall object is collected per call.
-		int num = _confGame._iStartValue;
+		int bottomRow = _confGame._iStartValue;
 		for (int i = _confGame._iStartValue; i < _confLevel._iTOTAL_COLS; i++)
 		{
-			if (_scrGameObj[i, num] != null && _scrGameObj[i, num].isEnable() && _scrGameObj[i, num]._iBonus == 4)
+			if (_scrGameObj[i, bottomRow] != null && _scrGameObj[i, bottomRow].isEnable() && _scrGameObj[i, bottomRow]._iBonus == 4)
 			{
-				_scrGameObj[i, num].isReadyDownfall();
-				_scrGameObj[i, num].downfallReceiveProperty(_scrSceneGame._components._goDowngfallTarget.transform.position);
-				_scrGameObj[i, num].startDownfallRecevive();
+				_scrGameObj[i, bottomRow].isReadyDownfall();
+				_scrGameObj[i, bottomRow].downfallReceiveProperty(_scrSceneGame._components._goDowngfallTarget.transform.position);
+				_scrGameObj[i, bottomRow].startDownfallRecevive();
 				_scrSceneGame.incScore(_scoreSystem._iScoreDownFall);
-				_scrGameObjExplosion[i, num].playExplosion(JewelExplosion.ExplosionType.downfall, 4, true, _scoreSystem._iScoreDownFall, i % 2 == 0);
+				_scrGameObjExplosion[i, bottomRow].playExplosion(JewelExplosion.ExplosionType.downfall, 4, true, _scoreSystem._iScoreDownFall, i % 2 == 0);
 				return true;
 			}
 		}
@@ -2806,13 +2791,13 @@ public class Game : MonoBehaviour
 			return;
 		}
 		// Starts one past the last index. The bounds checks skip that first row and column.
-		for (int num = _confLevel._iTOTAL_ROWS; num >= _confGame._iStartValue; num--)
+		for (int row = _confLevel._iTOTAL_ROWS; row >= _confGame._iStartValue; row--)
 		{
 			for (int i = _confLevel._iTOTAL_COLS; i >= _confGame._iStartValue; i--)
 			{
-				if (isPossiblePosX(i) && isPossiblePosY(num) && isPossibleGamePosition(i, num) && !(_scrGameObj[i, num] == null) && _scrGameObj[i, num].isEnable())
+				if (isPossiblePosX(i) && isPossiblePosY(row) && isPossibleGamePosition(i, row) && !(_scrGameObj[i, row] == null) && _scrGameObj[i, row].isEnable())
 				{
-					_scrGameObj[i, num].swapEscaperUp();
+					_scrGameObj[i, row].swapEscaperUp();
 				}
 			}
 		}
@@ -2836,8 +2821,8 @@ public class Game : MonoBehaviour
 		}
 		// Random.Range excludes the upper bound, so index is always a valid entry.
 		int index = UnityEngine.Random.Range(_confGame._iStartValue, _alJewelEscaperTested.Count);
-		EscapeGenerator escapeGenerator2 = _alJewelEscaperTested[index] as EscapeGenerator;
-		_scrGameObj[escapeGenerator2._iX, escapeGenerator2._iY].setEscapeObject(5);
+		EscapeGenerator generator = _alJewelEscaperTested[index] as EscapeGenerator;
+		_scrGameObj[generator._iX, generator._iY].setEscapeObject(5);
 	}
 
 	// ============================================================================
@@ -2877,32 +2862,32 @@ public class Game : MonoBehaviour
 		_iActualGameState = _STATE_HAPPY;
 		// Fireball travel time shrinks with leftover moves. For example, 5 moves give 0.7 - 0.03*4
 		// = 0.58 s, and 15 or more are clamped to 0.3 s.
-		float num = 0.7f - 0.03f * (float)(_iMoves - 1);
-		if (num < 0.3f)
+		float journeyTime = 0.7f - 0.03f * (_iMoves - 1);
+		if (journeyTime < 0.3f)
 		{
-			num = 0.3f;
+			journeyTime = 0.3f;
 		}
-		_scrFireballController.SetJourneyTime(num);
+		_scrFireballController.SetJourneyTime(journeyTime);
 	}
 
 	// ============================================================================
 	private void happyMomentFireball()
 	{
-		int num = UnityEngine.Random.Range(0, _confLevel._iTOTAL_COLS);
-		int num2 = UnityEngine.Random.Range(0, _confLevel._iTOTAL_ROWS);
-		int num3 = 1000;
+		int col = UnityEngine.Random.Range(0, _confLevel._iTOTAL_COLS);
+		int row = UnityEngine.Random.Range(0, _confLevel._iTOTAL_ROWS);
+		int triesLeft = 1000;
 		// At most 1000 random tries. If none is valid, the last pick is used anyway.
-		while (!isPossiblePosX(num) || !isPossiblePosY(num2) || !isPossibleGamePosition(num, num2) || !isPossibleToHappy(num, num2))
+		while (!isPossiblePosX(col) || !isPossiblePosY(row) || !isPossibleGamePosition(col, row) || !isPossibleToHappy(col, row))
 		{
-			num = UnityEngine.Random.Range(0, _confLevel._iTOTAL_COLS);
-			num2 = UnityEngine.Random.Range(0, _confLevel._iTOTAL_ROWS);
-			num3--;
-			if (num3 == 0)
+			col = UnityEngine.Random.Range(0, _confLevel._iTOTAL_COLS);
+			row = UnityEngine.Random.Range(0, _confLevel._iTOTAL_ROWS);
+			triesLeft--;
+			if (triesLeft == 0)
 			{
 				break;
 			}
 		}
-		_scrFireballController.PlayFireBallHappyMoment(num, num2, 1, _scrSceneGame._components._goHappyMoment.transform.position, _scrGameObj[num, num2].transform.position);
+		_scrFireballController.PlayFireBallHappyMoment(col, row, 1, _scrSceneGame._components._goHappyMoment.transform.position, _scrGameObj[col, row].transform.position);
 		// Each fireball uses one leftover move, which ends the firing loop in updateHappyMoment.
 		_scrSceneGame.updateMoves();
 	}
@@ -3358,17 +3343,17 @@ public class Game : MonoBehaviour
 	// waiting to be respawned.
 	public bool EnableSideFall()
 	{
-		for (int num = 0; num < _confLevel._iTOTAL_COLS; num++)
+		for (int col = 0; col < _confLevel._iTOTAL_COLS; col++)
 		{
 			for (int i = 0; i < _confLevel._iTOTAL_ROWS; i++)
 			{
-				if (_scrGameObj[num, i] != null && _scrGameObj[num, i].isEnable())
+				if (_scrGameObj[col, i] != null && _scrGameObj[col, i].isEnable())
 				{
-					if (_scrGameObj[num, i].fallDown())
+					if (_scrGameObj[col, i].fallDown())
 					{
 						return false;
 					}
-					if (_scrGameObj[num, i].isRespawned())
+					if (_scrGameObj[col, i].isRespawned())
 					{
 						return false;
 					}
@@ -3478,12 +3463,12 @@ public class Game : MonoBehaviour
 		{
 			return false;
 		}
-		for (int num = _confGame._iStartValue; num < _confLevel._iTOTAL_COLS; num++)
+		for (int col = _confGame._iStartValue; col < _confLevel._iTOTAL_COLS; col++)
 		{
 			for (int i = _confGame._iStartValue; i < _confLevel._iTOTAL_ROWS; i++)
 			{
 				// A jewel still animating also delays the end.
-				if (!(_scrGameObj[num, i] == null) && _scrGameObj[num, i].isPlaying())
+				if (!(_scrGameObj[col, i] == null) && _scrGameObj[col, i].isPlaying())
 				{
 					return false;
 				}
@@ -3662,13 +3647,13 @@ public class Game : MonoBehaviour
 			axeAnim = true;
 			// Every other jewel is dimmed to half alpha during the swing, and AxeAnim restores
 			// them.
-			for (int num = _confLevel._iTOTAL_ROWS - 1; num >= 0; num--)
+			for (int row = _confLevel._iTOTAL_ROWS - 1; row >= 0; row--)
 			{
 				for (int i = _confGame._iStartValue; i < _confLevel._iTOTAL_COLS; i++)
 				{
-					if (!(_scrGameObj[i, num] == null) && (i != _iX || num != _iY))
+					if (!(_scrGameObj[i, row] == null) && (i != _iX || row != _iY))
 					{
-						_scrGameObj[i, num].SetSpriteAlpha(0.5f);
+						_scrGameObj[i, row].SetSpriteAlpha(0.5f);
 					}
 				}
 			}
@@ -3707,24 +3692,24 @@ public class Game : MonoBehaviour
 		{
 			_scrSceneGame._components._goBonusRandomSelector.SetActive(true);
 			_bBonusRandom = true;
-			ArrayList arrayList = new ArrayList();
+			ArrayList picked = new ArrayList();
 			for (int i = 0; i < 6; i++)
 			{
-				int num = UnityEngine.Random.Range(0, _confLevel._iTOTAL_COLS);
-				int num2 = UnityEngine.Random.Range(0, _confLevel._iTOTAL_ROWS);
+				int col = UnityEngine.Random.Range(0, _confLevel._iTOTAL_COLS);
+				int row = UnityEngine.Random.Range(0, _confLevel._iTOTAL_ROWS);
 				// Picks 6 distinct plain, enabled jewels. The loop has no try limit, so it relies
 				// on the board holding at least 6 eligible jewels.
-				while (!isPossiblePosX(num) || !isPossiblePosY(num2) || !isPossibleGamePosition(num, num2) || !isPossibleToHappy(num, num2) || _scrGameObj[num, num2].isProtected() || !_scrGameObj[num, num2].isEnable() || arrayList.Contains(_scrGameObj[num, num2].gameObject))
+				while (!isPossiblePosX(col) || !isPossiblePosY(row) || !isPossibleGamePosition(col, row) || !isPossibleToHappy(col, row) || _scrGameObj[col, row].isProtected() || !_scrGameObj[col, row].isEnable() || picked.Contains(_scrGameObj[col, row].gameObject))
 				{
-					num = UnityEngine.Random.Range(0, _confLevel._iTOTAL_COLS);
-					num2 = UnityEngine.Random.Range(0, _confLevel._iTOTAL_ROWS);
+					col = UnityEngine.Random.Range(0, _confLevel._iTOTAL_COLS);
+					row = UnityEngine.Random.Range(0, _confLevel._iTOTAL_ROWS);
 				}
-				arrayList.Add(_scrGameObj[num, num2].gameObject);
+				picked.Add(_scrGameObj[col, row].gameObject);
 				GameObject gameObject = Instantiate(_gameObjects._goPrefRandomScarab);
 				gameObject.transform.parent = _gameObjects._goGameObjContainer.transform;
 				gameObject.transform.localScale = Vector3.one * 0.175f;
-				gameObject.GetComponent<RandomScarab>().SetDestination(_scrGameObj[num, num2].gameObject.transform.localPosition);
-				addJewelToDestroy(num, num2);
+				gameObject.GetComponent<RandomScarab>().SetDestination(_scrGameObj[col, row].gameObject.transform.localPosition);
+				addJewelToDestroy(col, row);
 			}
 			StartCoroutine(BoosterAC(_scrSceneGame._sounds._acRandomBooster));
 			// Gameplay stays blocked through _bBonusRandom for 1.7 s while the scarabs fly.
