@@ -2795,7 +2795,7 @@ public class Game : MonoBehaviour
 		{
 			for (int i = _confLevel._iTOTAL_COLS; i >= _confGame._iStartValue; i--)
 			{
-				if (isPossiblePosX(i) && isPossiblePosY(row) && isPossibleGamePosition(i, row) && !(_scrGameObj[i, row] == null) && _scrGameObj[i, row].isEnable())
+				if (isPossiblePosX(i) && isPossiblePosY(row) && isPossibleGamePosition(i, row) && _scrGameObj[i, row] != null && _scrGameObj[i, row].isEnable())
 				{
 					_scrGameObj[i, row].swapEscaperUp();
 				}
@@ -3468,7 +3468,7 @@ public class Game : MonoBehaviour
 			for (int i = _confGame._iStartValue; i < _confLevel._iTOTAL_ROWS; i++)
 			{
 				// A jewel still animating also delays the end.
-				if (!(_scrGameObj[col, i] == null) && _scrGameObj[col, i].isPlaying())
+				if (_scrGameObj[col, i] != null && _scrGameObj[col, i].isPlaying())
 				{
 					return false;
 				}
@@ -3575,7 +3575,7 @@ public class Game : MonoBehaviour
 		{
 			for (int j = 0; j < _confLevel._iTOTAL_ROWS; j++)
 			{
-				if (!(_scrGameObj[i, j] == null))
+				if (_scrGameObj[i, j] != null)
 				{
 					_scrGameObj[i, j].CheckLastAnimationClip();
 				}
@@ -3591,7 +3591,7 @@ public class Game : MonoBehaviour
 		{
 			for (int j = 0; j < _confLevel._iTOTAL_ROWS; j++)
 			{
-				if (!(_scrGameObj[i, j] == null))
+				if (_scrGameObj[i, j] != null)
 				{
 					_scrGameObj[i, j].PlayLastAnimationClip();
 				}
@@ -3651,7 +3651,7 @@ public class Game : MonoBehaviour
 			{
 				for (int i = _confGame._iStartValue; i < _confLevel._iTOTAL_COLS; i++)
 				{
-					if (!(_scrGameObj[i, row] == null) && (i != _iX || row != _iY))
+					if (_scrGameObj[i, row] != null && (i != _iX || row != _iY))
 					{
 						_scrGameObj[i, row].SetSpriteAlpha(0.5f);
 					}
