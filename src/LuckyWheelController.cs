@@ -73,7 +73,7 @@ public class LuckyWheelController : MonoBehaviour {
         if (isButtonPressed && !spinning) {
             // Runs while the button flag is set and no spin is active; the coroutine sets spinning
             // on its first step, so only one spin starts per press.
-            StartCoroutine(SpinTheWheel((float)randomTime, maxRotation));
+            StartCoroutine(SpinTheWheel(randomTime, maxRotation));
         }
     }
 

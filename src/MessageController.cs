@@ -12,7 +12,7 @@ public class MessageController : MonoBehaviour
 {
     private int _iType;
     public bool _bIsInited = false, _bIsActive = false;
-    private bool _bEnableAdd = false;
+    private bool _bAddLocked = false;
     public bool _bDelayDeactivate = false;
     private float _fDelay = 0f;
 
@@ -90,10 +90,10 @@ public class MessageController : MonoBehaviour
 
     public void resetCounter()
     {
-        // Clearing _bEnableAdd lets the counter queue messages again after a Perfect locked it.
+        // Clearing _bAddLocked lets the counter queue messages again after a Perfect locked it.
         _alMessList.Clear();
         _iMessageConuter = 0;
-        _bEnableAdd = false;
+        _bAddLocked = false;
     }
 
     public void PlayMessage(int _type)
@@ -262,7 +262,7 @@ public class MessageController : MonoBehaviour
 
     void updateMessageCounter()
     {
-        if (_bEnableAdd)
+        if (_bAddLocked)
             return;
 
         // Thresholds: 3 combos queue Great, 6 Excellent, 9 Perfect. Perfect also zeroes the
@@ -273,7 +273,7 @@ public class MessageController : MonoBehaviour
             if(!isMessageInList(M_PERFECT))
             {
                 _alMessList.Add(M_PERFECT);
-                _bEnableAdd = true;
+                _bAddLocked = true;
                 _iMessageConuter = 0;
             }
         }

@@ -60,7 +60,7 @@ public class SceneGameOver : Scene
 	
 	private bool _bWinLevel;
 	
-	private int _iLevelEarnedScore;
+	private int _iLevelEarnedStars;
 	
 	private int _iScore;
 	private int _iScoreBest;
@@ -71,7 +71,7 @@ public class SceneGameOver : Scene
 	
 	private float glow = 1f; 
 	private float bgGlow = 1f; 
-	private Color c;
+	private Color glowColor;
 	
 	private bool _bPlayScore;
 	private bool _bPlayBest;
@@ -234,7 +234,7 @@ public class SceneGameOver : Scene
             bestScoreLoaded = true;
         }
 
-        _iLevelEarnedScore = _iEarnedStars;
+        _iLevelEarnedStars = _iEarnedStars;
         // This must run before the save below, which writes the new star count; after that save, a
         // first three-star win would look like a repeat and grant no reward.
         if (_iEarnedStars == 3 && Data.LoadLevelEarnedStars(TmpData._iLevelId) != 3)
@@ -280,7 +280,7 @@ public class SceneGameOver : Scene
 		_fntScore.text = _iScore.ToString();
 		_fntScore.fontMaterial.SetFloat(ShaderUtilities.ID_GlowOuter, 1f);
 		
-		_fntBestScoreLabel.color = (Color)new Color32(156, 191, 135, 255);
+		_fntBestScoreLabel.color = new Color32(156, 191, 135, 255);
 		_fntBestScoreLabel.text = _appController.GetConfigTexts().getString(15);
 		_fntBestScore.text = _iScoreBest.ToString();
 
@@ -443,10 +443,10 @@ public class SceneGameOver : Scene
 		_fntScore.fontMaterial.SetFloat(ShaderUtilities.ID_GlowPower, glow);
 
 		bgGlow = Mathf.PingPong( Time.time, 1f );
-		c = _tk2dSprGlowScore.color;
-		c.a = bgGlow;
-		_tk2dSprGlowScore.color = c;
-		_tk2dSprGlowBestScore.color = c;
+		glowColor = _tk2dSprGlowScore.color;
+		glowColor.a = bgGlow;
+		_tk2dSprGlowScore.color = glowColor;
+		_tk2dSprGlowBestScore.color = glowColor;
 
         if (_components._goMask.activeInHierarchy && maskTimer < 0.5)
         {
@@ -496,7 +496,7 @@ public class SceneGameOver : Scene
 			if (_bPlayBest)
 			{
 				_fntBestScoreLabel.text = _appController.GetConfigTexts().getString(11);
-				_fntBestScoreLabel.color = (Color)new Color32(159, 255, 254, 255);
+				_fntBestScoreLabel.color = new Color32(159, 255, 254, 255);
 				_fntBestScore.text = string.Empty;
 				_bPlayBest = false;
 			}
@@ -565,9 +565,7 @@ public class SceneGameOver : Scene
 
 	private void setScoreText()
 	{
-		string _s = string.Empty;
-		_s = ""+_iScore;
-		_fntScore.text = _s;
+		_fntScore.text = ""+_iScore;
 		
 		// Stars fill in screen order 1, 3, 2, so the middle sprite is the third star. Each fill is
 		// the clip height within its score band. For example, with min 1000, medium 2000 and score
@@ -632,7 +630,7 @@ public class SceneGameOver : Scene
 		StartCoroutine(WaitForDelay());
 		
 		// The stars are reset to empty before counting starts; the argument is not used.
-		setStarsSprites(_iLevelEarnedScore);
+		setStarsSprites(_iLevelEarnedStars);
 	}
 	
 	public void PlayAudio(AudioClip _clip)

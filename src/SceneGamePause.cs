@@ -257,7 +257,7 @@ public class SceneGamePause : Scene
     /// Setting the flag also restarts the fade, so calling it with the current value replays the
     /// fade from its start value.
     /// </summary>
-    public void IsMaskShown(bool isShown)
+    public void SetMaskShown(bool isShown)
     {
         maskShown = isShown;
         timer = 0;

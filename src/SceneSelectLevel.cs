@@ -102,12 +102,12 @@ public class SceneSelectLevel : Scene
         levelGroups.Add(goLevels);
         // Starts the cursor nine units up so the first row lands at y = 3 after the -3 row step.
         initpos += new Vector3(14, 9, 0);
-        int _cg = 0;
+        int _iInPage = 0;
         for (int _i = 0; _i < TmpData._iTotalLevels; _i++)
         {
             // Each page after nine buttons moves the cursor up 9 to undo its three row steps of
             // -3, so every page starts at the same top row.
-            if (_cg == 9)
+            if (_iInPage == 9)
             {
                 goLevels = new GameObject();
                 _groupcount++;
@@ -117,18 +117,18 @@ public class SceneSelectLevel : Scene
                 goLevels.transform.localPosition = new Vector3(14 * (_groupcount - 1), 0f, 1f);
                 levelGroups.Add(goLevels);
                 initpos += new Vector3(0, 9, 0);
-                _cg -= 9;
+                _iInPage -= 9;
             }
 
-            if (_cg < 9)
+            if (_iInPage < 9)
             {
                 GameObject _btnNewLevel = Instantiate(goBtnPrefab) as GameObject;
-                _btnNewLevel.name = (_cg + 1) + ".BtnLevel";
+                _btnNewLevel.name = (_iInPage + 1) + ".BtnLevel";
                 _btnNewLevel.transform.parent = goLevels.transform;
 
                 // Columns of a row sit 2 apart. The first column steps back 4 to undo the two
                 // steps of the row before. For example, x goes -2, 0, 2 on every row.
-                if (_cg % 3 == 0)
+                if (_iInPage % 3 == 0)
                 {
                     initpos += new Vector3(-4, -3, 0);
                 }
@@ -145,7 +145,7 @@ public class SceneSelectLevel : Scene
                 sceneSelLvl.GetComponent<SceneSelectLevel>()._components._goBtnLevels[_count] = _btnNewLevel;
                 _count++;
             }
-            _cg++;
+            _iInPage++;
         }
 
         _fntLabel.text = "Level Select";

@@ -386,7 +386,7 @@ public class ScenesController : MonoBehaviour {
 			_eActualScene = _eScene;
 			if (_scrOldScene != null) {
 				_fDelayTime = _scrOldScene.GetHideTime ();		
-				_appController.GetSceneController ()._scrSceneGamePause.IsMaskShown (false);
+				_appController.GetSceneController ()._scrSceneGamePause.SetMaskShown (false);
 				StartCoroutine (_scrOldScene.HideWithDelay (0.3f, _scrSceneGame));
 			}
 			_scrSceneActual = _scrNewScene;

@@ -90,61 +90,59 @@ public class WindowGoalController : MonoBehaviour
         // is built as prefix, count, suffix, e.g. "Collect 5 items".
         if (_level._bModeDownfall)
         {
-            string _txtArr = _texts.getString(18);
+            string _sGoal = _texts.getString(18);
 
-            _txtArr += " " + _level._iDownfallCount + " ";
+            _sGoal += " " + _level._iDownfallCount + " ";
 
-            _txtArr += _texts.getString(20);
+            _sGoal += _texts.getString(20);
 
-            _fntGoalTxt.text = _txtArr;
+            _fntGoalTxt.text = _sGoal;
 
             _goIconDownfall.SetActive(true);
         }
 
         else if (_level._bModeEscape)
         {
-            string _txtArr = _texts.getString(23);
+            string _sGoal = _texts.getString(23);
 
-            _txtArr += " " + _level._iEscaperCount + " ";
+            _sGoal += " " + _level._iEscaperCount + " ";
 
-            _txtArr += _texts.getString(19);
+            _sGoal += _texts.getString(19);
 
-            _fntGoalTxt.text = _txtArr;
+            _fntGoalTxt.text = _sGoal;
 
             _goIconEscape.SetActive(true);
         }
 
         else if (_level._bModeBlocks)
         {
-            string _txtArr = _texts.getString(17);
-
-            _fntGoalTxt.text = _txtArr;
+            _fntGoalTxt.text = _texts.getString(17);
 
             _goIconBlock.SetActive(true);
         }
 
         else if (_level._bModeTime)
         {
-            string _txtArr = _texts.getString(16);
+            string _sGoal = _texts.getString(16);
 
-            _txtArr += " " + _level._iScoreMinimum + " ";
+            _sGoal += " " + _level._iScoreMinimum + " ";
 
-            _txtArr += _texts.getString(22);
+            _sGoal += _texts.getString(22);
 
-            _fntGoalTxt.text = _txtArr;
+            _fntGoalTxt.text = _sGoal;
 
             _goIconTime.SetActive(true);
         }
 
         else if (_level._bModeMoves)
         {
-            string _txtArr = _texts.getString(16);
+            string _sGoal = _texts.getString(16);
 
-            _txtArr += " " + _level._iScoreMinimum + " ";
+            _sGoal += " " + _level._iScoreMinimum + " ";
 
-            _txtArr += _texts.getString(22);
+            _sGoal += _texts.getString(22);
 
-            _fntGoalTxt.text = _txtArr;
+            _fntGoalTxt.text = _sGoal;
 
             _goIconMoves.SetActive(true);
         }
