@@ -1186,8 +1186,6 @@ namespace UnityEngine
 	{
 		/// <summary>Seconds; set by the host for its placeholder clips.</summary>
 		public float length { get; set; }
-		/// <summary>The scale the clip leaves its object at, where it animates the scale (the placeholder's only curve).</summary>
-		public Vector3? scale;
 	}
 
 	/// <summary>Plays the clip for its length divided by pitch in real (unscaled) time; a loop plays until stopped,

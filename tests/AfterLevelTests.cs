@@ -84,7 +84,7 @@ public class AfterLevelTests
 
 	private static LuckyWheelController Wheel(Session s) => Scenes(s).GetLuckyWheelScene()._components._goWheel.GetComponent<LuckyWheelController>();
 
-	// ========== the jobs
+	// ========== whole flows played through the host
 
 	[Fact]
 	public void GameOverAfterAWinCountsUpFillsTheStarsSavesTheBestAndOpensTheNextLevel()
@@ -167,7 +167,7 @@ public class AfterLevelTests
 		Assert.Contains("_goBtnLuckyWheel", screen);
 	}
 
-	// ========== the rules they rest on
+	// ========== single rules, set up directly
 
 	[Theory]
 	[InlineData(true, 75, 0.5f, 0f, 0f, 0)]
